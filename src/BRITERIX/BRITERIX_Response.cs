@@ -251,7 +251,7 @@ namespace BRITERIX
                         // ToChar reads two bytes (13..14) and the cast keeps the low one, so on a
                         // little-endian host the data type is byte 13.
                         byte DataType = (byte)BitConverter.ToChar(m_rawFrame, 13);
-                        int Size = L2PUMB_DataType.GetSize(DataType);
+                        int Size = (int)L2PUMB_DataType.GetSize(DataType);
                         // The value buffer holds at most 4 bytes. Types wider than that, or a
                         // value running past the end of the frame, mark the reply invalid.
                         if (Size <= Value.Length && HasFrameData(14, Size))
@@ -425,19 +425,19 @@ namespace BRITERIX
 
                                 // Min and max each take GetSize(DataType) bytes, back to back. For
                                 // a 4-byte type that is 8 bytes starting at offset 51.
-                                if (HasFrameData(RawFramePos, 2 * L2PUMB_DataType.GetSize(DataType)))
+                                if (HasFrameData(RawFramePos, 2 * (int)L2PUMB_DataType.GetSize(DataType)))
                                 {
-                                    byte[] Value_Data = new byte[L2PUMB_DataType.GetSize(DataType)];
+                                    byte[] Value_Data = new byte[(int)L2PUMB_DataType.GetSize(DataType)];
                                     Buffer.BlockCopy(m_rawFrame, RawFramePos, Value_Data, 0, Value_Data.Length);
                                     m_ChannelInfo.MinValue = new L2PUMB_DataValue(DataType, Value_Data);
-                                    RawFramePos += L2PUMB_DataType.GetSize(DataType);
+                                    RawFramePos += (int)L2PUMB_DataType.GetSize(DataType);
 
                                     // The same buffer is reused for max. MinValue was already
                                     // built from it, so this relies on the L2PUMB_DataValue
                                     // constructor having copied the bytes.
                                     Buffer.BlockCopy(m_rawFrame, RawFramePos, Value_Data, 0, Value_Data.Length);
                                     m_ChannelInfo.MaxValue = new L2PUMB_DataValue(DataType, Value_Data);
-                                    RawFramePos += L2PUMB_DataType.GetSize(DataType);
+                                    RawFramePos += (int)L2PUMB_DataType.GetSize(DataType);
                                 }
                                 else
                                 {
@@ -585,7 +585,7 @@ namespace BRITERIX
             DecodeForm.Controls.Add(t2);
 
             t = new System.Windows.Forms.TextBox();
-            t.Text = BRITERIX_Status.LookupStatus(m_Status);
+            t.Text = L2P.L2P_Status.LookupStatus(m_Status);
             t.ReadOnly = true;
             t.Location = new System.Drawing.Point(m_DecodeForm_xPos, m_DecodeForm_yPos);
             t.Width = 280;
@@ -840,7 +840,7 @@ namespace BRITERIX
             else
             {
                 t1 = new System.Windows.Forms.TextBox();
-                t1.Text = BRITERIX_Status.LookupStatus(LastStatus);
+                t1.Text = L2P.L2P_Status.LookupStatus(LastStatus);
             }
             t1.ReadOnly = true;
             t1.Location = new System.Drawing.Point(m_DecodeForm_xPos, m_DecodeForm_yPos);
@@ -1252,7 +1252,7 @@ namespace BRITERIX
                 m_DecodeForm_xPos = m_DecodeForm_xPos + t.Width;
 
                 t = new System.Windows.Forms.TextBox();
-                t.Text = BRITERIX_MeasureType.GetName(m_ChannelInfo.MeasureType);
+                t.Text = L2P.L2P_MeasureType.GetName(m_ChannelInfo.MeasureType);
                 t.Width = 90;
                 t.ReadOnly = true;
                 t.Location = new System.Drawing.Point(m_DecodeForm_xPos, m_DecodeForm_yPos);

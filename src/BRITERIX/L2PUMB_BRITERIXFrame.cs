@@ -85,7 +85,7 @@ namespace BRITERIX
         /// Lays out: 01 10 To From LEN 02 CMD VER [SUB] payload 03 CRC_lo CRC_hi 04. The payload
         /// must be at most 255 bytes, or the Convert.ToByte calls throw.
         /// </summary>
-        public BRITERIX_Request(BRITERIX_Address To, BRITERIX_Address From, byte Cmd, byte CmdVersion, ref byte[] Payload, L2PUMB_FrameControl FrameControl, string CmdName = "", byte SubCmd = 0) : base (  To, From,   Cmd, SubCmd, CmdVersion,  CmdName,     L2PUMB_FrameType.Frametype_Request, FrameControl)
+        public BRITERIX_Request(BRITERIX_Address To, BRITERIX_Address From, byte Cmd, byte CmdVersion, ref byte[] Payload, L2PUMB_FrameControl FrameControl = null, string CmdName = "", byte SubCmd = 0) : base (  To, From,   Cmd, SubCmd, CmdVersion,  CmdName,     L2PUMB_FrameType.Frametype_Request, FrameControl)
         {
 		    byte PayloadLen2send= System.Convert.ToByte(Payload.Length);
 	        UInt32 i = 0;

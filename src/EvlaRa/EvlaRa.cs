@@ -378,7 +378,7 @@ namespace EvlaRa
                 // counter is below 42,949,673 (2^32 / 100).
                 updateProgressbar((uint)(uiAddressCounter * 100 / uiFWFileSize));
                     
-            } while ((uiAddressCounter < uiFWFileSize) && (responseTransf != null) && (responseTransf.Status == BRITERIX_StatusCode.S_OK) && (responseTransf.Valid == true) &&
+            } while ((uiAddressCounter < uiFWFileSize) && (responseTransf != null) && (responseTransf.Status == L2P.L2P_Status.L2P_STATUS_OK) && (responseTransf.Valid == true) &&
                     (m_bThreadAbort == false));
 
             stopWatch.Stop();

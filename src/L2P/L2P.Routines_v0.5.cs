@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using L2PUMB_Common;
-using Common;
 
 namespace L2P
 {
@@ -38,7 +37,7 @@ namespace L2P
         /// bytes, length (1 or 2 bytes), type 0x02, command, command version, optional PIN,
         /// optional subcommand, payload, then 0x03, 2 CRC bytes and stop 0x04.
         /// </summary>
-        public L2P_Request(byte Cmd, byte CmdVersion, ref byte[] Payload, L2PUMB_FrameControl FrameControl, string CmdName = "", byte SubCmd = 0xFF, L2P_PinCode PinCode = null):
+        public L2P_Request(byte Cmd, byte CmdVersion, ref byte[] Payload, L2PUMB_FrameControl FrameControl = null, string CmdName = "", byte SubCmd = 0xFF, L2P_PinCode PinCode = null):
         base(Cmd, SubCmd, CmdVersion, CmdName, L2PUMB_FrameType.Frametype_Request, FrameControl)
         {
             uint len = (uint)Payload.Length;
@@ -160,7 +159,7 @@ namespace L2P
         {
             byte[] Payload = new byte[0];
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_Status, (byte)L2PUMB_Commands.L2P_STATUS.Version_REQUEST, ref Payload, null, "Status Request");
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_STATUS, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Status Request");
 
             return Request;
         }
@@ -168,11 +167,11 @@ namespace L2P
         /// <summary>
         /// The subcommand defaults to a plain reset but can be overridden.
         /// </summary>
-        public static L2P_Request Gen_ResetRequest(byte SubCommand = (byte)L2PUMB_Commands.L2P_RESET.SubCMD_Reset)
+        public static L2P_Request Gen_ResetRequest(byte SubCommand = L2P_Command.L2P_SUBCMD_RESET_SW)
         {
             byte[] Payload = new byte[0];
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_RESET, (byte)L2PUMB_Commands.L2P_RESET.Version_REQUEST, ref Payload, null, "Reset Command", SubCommand);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_RESET, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Reset Command", SubCommand);
 
             return Request;
         }
@@ -184,7 +183,7 @@ namespace L2P
         {
             byte[] Payload = BitConverter.GetBytes(uChannelNum);
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_READ, (byte)L2PUMB_Commands.L2P_READ.Version_REQUEST, ref Payload, null, "Read Channel");
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_GETCHANNEL, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read Channel");
 
             return Request;
         }
@@ -196,7 +195,7 @@ namespace L2P
         {
             byte[] Payload = BitConverter.GetBytes(uChannelNum);
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_INFO, (byte)L2PUMB_Commands.L2P_INFO.Version_REQUEST, ref Payload, null, "Read Channel", (byte)L2PUMB_Commands.L2P_INFO.SubCMD_RequestAvailChannel);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_GETDEVINFO, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read Channel", L2P_Command.L2P_SUBCMD_GETDEVINFO_GETCHANNEL_INFO);
 
             return Request;
         }
@@ -205,7 +204,7 @@ namespace L2P
         {
             byte[] Payload = new byte[0];
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_INFO, (byte)L2PUMB_Commands.L2P_INFO.Version_REQUEST, ref Payload, null, "Read DeviceName", (byte)L2PUMB_Commands.L2P_INFO.SubCMD_DevName);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_GETDEVINFO, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read DeviceName", L2P_Command.L2P_SUBCMD_GETDEVINFO_DEVNAME);
 
             return Request;
         }
@@ -214,7 +213,7 @@ namespace L2P
         {
             byte[] Payload = new byte[0];
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_INFO, (byte)L2PUMB_Commands.L2P_INFO.Version_REQUEST, ref Payload, null, "Read Device Information", SubCommand);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_GETDEVINFO, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read Device Information", SubCommand);
 
             return Request;
         }
@@ -224,7 +223,7 @@ namespace L2P
             byte[] Payload = new byte[0];
 
             // The adjustment and test commands carry a PIN. The other requests send none.
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_ADJUST, (byte)L2PUMB_Commands.L2P_ADJUST.Version_REQUEST, ref Payload, null, "Read available Adjustment Parameters", (byte)L2PUMB_Commands.L2P_ADJUST.SubCMD_AvailParmRequest, new L2P_PinCode(0x2A68E80C));
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_ADJDATA, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read available Adjustment Parameters", L2P_Command.L2P_SUBCMD_ADJDATA_GET_VALUES, new L2P_PinCode(0x2A68E80C));
 
             return Request;
         }
@@ -235,7 +234,7 @@ namespace L2P
 
             Payload[0] = byValueID;
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_ADJUST, (byte)L2PUMB_Commands.L2P_ADJUST.Version_REQUEST, ref Payload, null, "Read Adjustment Parameter", (byte)L2PUMB_Commands.L2P_ADJUST.SubCMD_ReadParameter, new L2P_PinCode(0x2A68E80C));
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_ADJDATA, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read Adjustment Parameter", L2P_Command.L2P_SUBCMD_ADJDATA_READ_VALUE, new L2P_PinCode(0x2A68E80C));
 
             return Request;
         }
@@ -256,7 +255,7 @@ namespace L2P
 
             Buffer.BlockCopy(DataValue.GetBytes(), 0, Payload, 3, DataValue.GetSize());
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_ADJUST, (byte)L2PUMB_Commands.L2P_ADJUST.Version_REQUEST, ref Payload, null, "Read Adjustment Parameter", (byte)L2PUMB_Commands.L2P_ADJUST.SubCMD_WriteParameter, new L2P_PinCode(0x2A68E80C));
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_ADJDATA, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read Adjustment Parameter", L2P_Command.L2P_SUBCMD_ADJDATA_WRITE_VALUE, new L2P_PinCode(0x2A68E80C));
 
             return Request;
         }
@@ -270,7 +269,7 @@ namespace L2P
             Buffer.BlockCopy(BitConverter.GetBytes(uAddr), 0, Payload, 0, 2);
             Payload[2] = byDataSize;
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_E2READ, (byte)L2PUMB_Commands.L2P_E2READ.Version_REQUEST, ref Payload, null, "EEProm Read");
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_E2_READ, L2P_Command.L2P_CMDVER_10, ref Payload, null, "EEProm Read");
 
             return Request;
         }
@@ -283,7 +282,7 @@ namespace L2P
             Payload[2] = Convert.ToByte(byData.Length);
             Buffer.BlockCopy(byData, 0, Payload, 1 + 2, byData.Length);
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_E2WRITE, (byte)L2PUMB_Commands.L2P_E2WRITE.Version_REQUEST, ref Payload, null, "EEProm Write");
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_E2_WRITE, L2P_Command.L2P_CMDVER_10, ref Payload, null, "EEProm Write");
 
             return Request;
         }
@@ -292,7 +291,7 @@ namespace L2P
         {
             byte[] Payload = new byte[0];
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_TEST, (byte)L2PUMB_Commands.L2P_TEST.Version_REQUEST, ref Payload, null, "Testcommand", SubCommand, new L2P_PinCode(0x2A68E80C));
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_TESTCMD, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Testcommand", SubCommand, new L2P_PinCode(0x2A68E80C));
 
             return Request;
         }
@@ -301,7 +300,7 @@ namespace L2P
         {
             byte[] Payload = new byte[0];
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_INFO, (byte)L2PUMB_Commands.L2P_INFO.Version_REQUEST, ref Payload, null, "Read Available Channels", (byte)L2PUMB_Commands.L2P_INFO.SubCMD_AvailChannel);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_GETDEVINFO, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Read Available Channels", L2P_Command.L2P_SUBCMD_GETDEVINFO_GETCHANNELS);
 
             return Request;
         }
@@ -318,7 +317,7 @@ namespace L2P
             Buffer.BlockCopy(BitConverter.GetBytes(FWTime), 0, Payload, 4+1, 4);
             Buffer.BlockCopy(BitConverter.GetBytes(CRC), 0, Payload, 4+1+4, 2);
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_S2MOSO, (byte)L2PUMB_Commands.L2P_S2MOSO.Version_REQUEST, ref Payload, null, "Initialize FW Update", (byte)L2PUMB_Commands.L2P_S2MOSO.SubCMD_InitDownload);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_FWUPDATE, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Initialize FW Update", L2P_Command.L2P_SUBCMD_FWUPDATE_INIT);
 
             return Request;
         }
@@ -334,7 +333,7 @@ namespace L2P
             Buffer.BlockCopy(BitConverter.GetBytes(len), 0, Payload, 0, 2);
             Buffer.BlockCopy(Data, 0, Payload, 2, Data.Length);
 
-            L2P_Request Request = new L2P_Request((byte)L2PUMB_Commands.Commands.L2P_S2MOSO, (byte)L2PUMB_Commands.L2P_S2MOSO.Version_REQUEST, ref Payload, null, "Transfer FW Data", (byte)L2PUMB_Commands.L2P_S2MOSO.SubCMD_Data);
+            L2P_Request Request = new L2P_Request(L2P_Command.L2P_CMD_FWUPDATE, L2P_Command.L2P_CMDVER_10, ref Payload, null, "Transfer FW Data", L2P_Command.L2P_SUBCMD_FWUPDATE_TX);
 
             return Request;
         }   

@@ -35,6 +35,7 @@ namespace L2PUMB_Common
         protected int m_DecodeForm_xPos;
         protected int m_DecodeForm_yPos;
         protected Form m_DecodeForm;
+        protected Form DecodeForm { get { return m_DecodeForm; } set { m_DecodeForm = value; } }
 
         /// <summary>
         /// The subcommand goes through the virtual Subcommand setter, so a derived override runs

@@ -12,8 +12,8 @@ namespace TordeRen
         
         private Form1 m_ParentForm;
 
-        private BRITERIX.BRITERIX_SubCMD_Desc[] m_ResetSubCmdDescs;
-        private BRITERIX.BRITERIX_SubCMD_Desc[] m_BRITERIX_DevInfoSubCmd;
+        private L2P.L2P_SubCMD_Desc[] m_ResetSubCmdDescs;
+        private L2P.L2P_SubCMD_Desc[] m_BRITERIX_DevInfoSubCmd;
 
         // to periodical read out
         private volatile PollChannels_ReadInvervalSettings[] m_ReadIntverValItems;
@@ -37,30 +37,30 @@ namespace TordeRen
             InitializeComponent();
 
             // ResetSubCmd
-            m_ResetSubCmdDescs = new BRITERIX.BRITERIX_SubCMD_Desc[3];
-            m_ResetSubCmdDescs[0] = new BRITERIX.BRITERIX_SubCMD_Desc("SW-Reset", 16);
-            m_ResetSubCmdDescs[1] = new BRITERIX.BRITERIX_SubCMD_Desc("Factory Reset", 17);
-            m_ResetSubCmdDescs[2] = new BRITERIX.BRITERIX_SubCMD_Desc("Magic Reset", 19);
+            m_ResetSubCmdDescs = new L2P.L2P_SubCMD_Desc[3];
+            m_ResetSubCmdDescs[0] = new L2P.L2P_SubCMD_Desc("SW-Reset", 16);
+            m_ResetSubCmdDescs[1] = new L2P.L2P_SubCMD_Desc("Factory Reset", 17);
+            m_ResetSubCmdDescs[2] = new L2P.L2P_SubCMD_Desc("Magic Reset", 19);
 
             // identifier collector
             List<string> ResetSubCmdIdentifier = new List<string>();
-            foreach (BRITERIX.BRITERIX_SubCMD_Desc iter in m_ResetSubCmdDescs)
+            foreach (L2P.L2P_SubCMD_Desc iter in m_ResetSubCmdDescs)
             {
                 ResetSubCmdIdentifier.Add(iter.Identifier);
             }
             this.cb_restsubcmd.DataSource = ResetSubCmdIdentifier;
 
             // Device Info SubCmd
-            m_BRITERIX_DevInfoSubCmd = new BRITERIX.BRITERIX_SubCMD_Desc[5];
-            m_BRITERIX_DevInfoSubCmd[0] = new BRITERIX.BRITERIX_SubCMD_Desc("Name", 16);
-            m_BRITERIX_DevInfoSubCmd[1] = new BRITERIX.BRITERIX_SubCMD_Desc("Description", 17);
-            m_BRITERIX_DevInfoSubCmd[2] = new BRITERIX.BRITERIX_SubCMD_Desc("HW/SW-Version", 18);
-            m_BRITERIX_DevInfoSubCmd[3] = new BRITERIX.BRITERIX_SubCMD_Desc("Ext Version Info", 19);
-            m_BRITERIX_DevInfoSubCmd[4] = new BRITERIX.BRITERIX_SubCMD_Desc("BL-Version", 64);
+            m_BRITERIX_DevInfoSubCmd = new L2P.L2P_SubCMD_Desc[5];
+            m_BRITERIX_DevInfoSubCmd[0] = new L2P.L2P_SubCMD_Desc("Name", 16);
+            m_BRITERIX_DevInfoSubCmd[1] = new L2P.L2P_SubCMD_Desc("Description", 17);
+            m_BRITERIX_DevInfoSubCmd[2] = new L2P.L2P_SubCMD_Desc("HW/SW-Version", 18);
+            m_BRITERIX_DevInfoSubCmd[3] = new L2P.L2P_SubCMD_Desc("Ext Version Info", 19);
+            m_BRITERIX_DevInfoSubCmd[4] = new L2P.L2P_SubCMD_Desc("BL-Version", 64);
 
             // identifier collector
             List<string> BRITERIX_DevInfoSubCmdIdentifier = new List<string>();
-            foreach (BRITERIX.BRITERIX_SubCMD_Desc iter in m_BRITERIX_DevInfoSubCmd)
+            foreach (L2P.L2P_SubCMD_Desc iter in m_BRITERIX_DevInfoSubCmd)
             {
                 BRITERIX_DevInfoSubCmdIdentifier.Add(iter.Identifier);
             }
@@ -162,6 +162,7 @@ namespace TordeRen
             {
                 btn_reset.Enabled = true;
                 btn_sendstatus.Enabled = true;
+                btn_readavailabelchannels.Enabled = true;
                 cb_channels.Enabled = true;
                 btn_fwupdate.Enabled = true;
                 cb_restsubcmd.Enabled = true;
@@ -240,7 +241,7 @@ namespace TordeRen
             byte SubCommand = 16;
 
             string sCommand = (string)cb_devInfo.SelectedItem;
-            foreach (BRITERIX.BRITERIX_SubCMD_Desc iter in m_BRITERIX_DevInfoSubCmd)
+            foreach (L2P.L2P_SubCMD_Desc iter in m_BRITERIX_DevInfoSubCmd)
             {
                 if (sCommand == iter.Identifier)
                 {
@@ -259,7 +260,7 @@ namespace TordeRen
             byte SubCommand = 16;
 
             string sCommand = (string)cb_restsubcmd.SelectedItem;
-            foreach (BRITERIX.BRITERIX_SubCMD_Desc iter in m_ResetSubCmdDescs)
+            foreach (L2P.L2P_SubCMD_Desc iter in m_ResetSubCmdDescs)
             {
                 if (sCommand == iter.Identifier)
                 {
@@ -574,6 +575,7 @@ namespace TordeRen
             this.btn_fwVersion.TabIndex = 39;
             this.btn_fwVersion.Text = "FW Version";
             this.btn_fwVersion.UseVisualStyleBackColor = true;
+            this.btn_fwVersion.Click += new System.EventHandler(m_ParentForm.btn_fwVersion_Click);
             // 
             // cb_devInfo
             // 

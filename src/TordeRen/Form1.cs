@@ -693,7 +693,7 @@ namespace TordeRen
 
         #region "Version query"
 
-        private void btn_fwVersion_Click(object sender, EventArgs e)
+        public void btn_fwVersion_Click(object sender, EventArgs e)
         {
             if (m_CurProtocol != L2PUMB_Protocol.Protocol_BRITERIX)
                 return; // BRITERIX only feature

@@ -280,7 +280,7 @@ namespace TordeRen
                         BeginInvoke(m_UpdateFWStatusCallback, (uint)(((TransferedBytes * 100) / fw_size)), false);
 
                         updateProgressbar((uint)(((TransferedBytes * 100) / fw_size)));
-                    } while ((TransferedBytes < fw_size) && (Response != null) && (Response.Status == BRITERIX_Response.ResponseStatus.Status_Success) && (Response.Valid) && !m_bThreadAbort);
+                    } while ((TransferedBytes < fw_size) && (Response != null) && (Response.Status == L2P.L2P_Status.L2P_STATUS_OK) && (Response.Valid) && !m_bThreadAbort);
 
                 }
 
@@ -294,7 +294,7 @@ namespace TordeRen
                     MessageBox.Show("Firmware download aborted");
                     m_FWUpdateSuccess = false;
                 }
-                else if ((Response == null) || (ResponseInit == null) || (Response.Status != BRITERIX_Response.ResponseStatus.Status_Success) || !Response.Valid)
+                else if ((Response == null) || (ResponseInit == null) || (Response.Status != L2P.L2P_Status.L2P_STATUS_OK) || !Response.Valid)
                 {
                     MessageBox.Show("Firmware donwload failed");
                     m_FWUpdateSuccess = false;
@@ -380,7 +380,7 @@ namespace TordeRen
 
                         // On L2P a non-success status is only shown to the user. The transfer
                         // stops only on a null response.
-                        if ((Response != null) && (Response.Status != L2P.L2P_Response.ResponseStatus.Status_Success))                            
+                        if ((Response != null) && (Response.Status != L2P.L2P_Status.L2P_STATUS_OK))                            
                             MessageBox.Show("TX error. L2P_Status:" + Response.Status);
                         
                         TransferedBytes += ActualSendPayloadSize;

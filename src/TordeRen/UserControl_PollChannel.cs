@@ -80,7 +80,7 @@ namespace TordeRen
                     // The hex text gets a "0x" prefix here; the value's own hex string is expected
                     // without one.
                     m_tb_ChannelValHex.Text = "0x" + CurValue.GetString(true);
-                    m_tb_ChannelStatus.Text = BRITERIX.BRITERIX_Status.LookupStatus(CurValueStatus);
+                    m_tb_ChannelStatus.Text = L2P.L2P_Status.LookupStatus(CurValueStatus);
                     m_tb_ChannelResponsetime.Text = String.Format("{0}ms", ResponseTime);
                 }
                 m_lb_Working.Visible = true;
