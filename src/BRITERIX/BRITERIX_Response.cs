@@ -499,8 +499,8 @@ namespace BRITERIX
         private bool CheckCRC()
         {
             byte[] crc = CalcCRC();
-            if (crc[0] == m_rawFrameCRC[0]
-             && crc[1] == m_rawFrameCRC[1])
+            if (crc[0] == m_rawFrame[m_PayloadLength + 11]
+             && crc[1] == m_rawFrame[m_PayloadLength + 12])
             {
                 return true;
             }

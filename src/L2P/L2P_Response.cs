@@ -486,8 +486,8 @@ namespace L2P
         {
             byte[] crc = this.CalcCRC();
 
-            if ((crc[0]==m_rawFrameCRC[0])
-                && (crc[1]==m_rawFrameCRC[1])
+            if ((crc[0]==m_rawFrame[m_PayloadLength + 11])
+                && (crc[1]==m_rawFrame[m_PayloadLength + 12])
                 )
             {
                 return true;

@@ -72,10 +72,10 @@ namespace TordeRen
             m_ReadIntverValItems = new PollChannels_ReadInvervalSettings[] {new PollChannels_ReadInvervalSettings("Single",0),
                                                                             new PollChannels_ReadInvervalSettings("1s",1),
                                                                             new PollChannels_ReadInvervalSettings("2s",2),
-                                                                            new PollChannels_ReadInvervalSettings("5s",2),
-                                                                            new PollChannels_ReadInvervalSettings("10s",2),
-                                                                            new PollChannels_ReadInvervalSettings("20s",2),
-                                                                            new PollChannels_ReadInvervalSettings("30s",2)};
+                                                                            new PollChannels_ReadInvervalSettings("5s",5),
+                                                                            new PollChannels_ReadInvervalSettings("10s",10),
+                                                                            new PollChannels_ReadInvervalSettings("20s",20),
+                                                                            new PollChannels_ReadInvervalSettings("30s",30)};
 
             List<string> lCB_ReadInterateList = new List<string>();
             foreach(var item in m_ReadIntverValItems)

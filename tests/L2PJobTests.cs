@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TordeRen;
+using Xunit;
+
+namespace Tests
+{
+    // The main window's L2P jobs against stubs/l2p_device.py
+    public class L2PJobTests
+    {
+        public static Form1 Open()
+        {
+            Form1 f = new Form1();
+            f.Show();
+            Ui.Pump(200);
+            return f;
+        }
+
+        // L1: the scanner finds the device, Connect opens it and enables the L2P dialog
+        public static Form1 Connected(StandIn dev)
+        {
+            Form1 f = Open();
+            Button open = Ui.Find<Button>(f.L2P_devctrl, "btn_devopen");
+            Ui.WaitFor(() => open.Enabled ? "" : null);
+            Assert.Equal("T660", Ui.Find<ComboBox>(f.L2P_devctrl, "cb_usbdevices").Text);
+            open.PerformClick();
+            Assert.Equal("Disconnect", open.Text);
+            return f;
+        }
+
+        static string Click(Form1 f, string Button)
+        {
+            Ui.Find<Button>(f, Button).PerformClick();
+            Ui.Pump(100);
+            return Ui.Decoded(f);
+        }
+
+        [Fact]
+        public void T1_StartsAndSwitchesProtocol()
+        {
+            Form1 f = Open();
+            Assert.Equal("L2P - Frame Generator", f.Text);
+            RadioButton briterix = Ui.Find<RadioButton>(f, "rb_briterix");
+            briterix.PerformClick();
+            Assert.True(f.BRITERIX_devctrl.Visible);
+            Assert.False(f.L2P_devctrl.Visible);
+            Ui.Find<RadioButton>(f, "rb_l2p").PerformClick();
+            Assert.True(f.L2P_devctrl.Visible);
+            f.Close();
+        }
+
+        [Fact]
+        public void L1_L3_ConnectsAndRunsPredefinedCommands()
+        {
+            using (StandIn dev = StandIn.L2P())
+            {
+                Form1 f = Connected(dev);
+                Control dlg = Ui.Find<Button>(f, "btn_sendstatus").Parent;
+                Assert.True(Ui.Find<Button>(f, "btn_sendstatus").Enabled);
+                Assert.Contains("Status Frame Response", Click(f, "btn_sendstatus"));
+                Assert.StartsWith("01 10 00 00 00 00 04 02 26 10 00", Ui.Find<TextBox>(f, "tb_rawrecvframe").Text);
+
+                // the list fills the channel box, whose first entry is then read
+                Assert.Contains("Get Channel Data Response", Click(f, "btn_readavailabelchannels"));
+                ComboBox channels = Ui.Find<ComboBox>(dlg, "cb_channels");
+                Assert.Equal(new[] { "1", "2" }, channels.Items.Cast<string>().ToArray());
+                Assert.Contains("F32", Click(f, "btn_readchannel"));
+                Assert.Contains("Temperature", Click(f, "btn_readinfo"));
+
+                Ui.Find<ComboBox>(dlg, "cb_devInfo").SelectedIndex = 1;
+                Assert.Contains("00:1B:23:45:67:89", Click(f, "btn_devinfo"));
+                Assert.Contains("Reset Response", Click(f, "btn_reset"));
+                Assert.Contains("|0|OK", Click(f, "btn_testcommand"));
+
+                // the read interval repeats D
+                Ui.Find<TextBox>(f, "tb_rawrecvframe").Text = "";
+                Ui.Find<ComboBox>(dlg, "cb_readinterval").SelectedIndex = 1;
+                Ui.WaitFor(() => Ui.Find<TextBox>(f, "tb_rawrecvframe").Text.Contains(" 23 10 ") ? "" : null, 5000);
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void L1_UnpluggingAnOpenDeviceClosesIt()
+        {
+            using (StandIn dev = StandIn.L2P("--unplug-after 4"))
+            {
+                Form1 f = Connected(dev);
+                Button status = Ui.Find<Button>(f, "btn_sendstatus");
+                Assert.True(status.Enabled);
+                Ui.WaitFor(() => status.Enabled ? null : "", 10000);
+                Assert.Equal("Connect", Ui.Find<Button>(f.L2P_devctrl, "btn_devopen").Text);
+                f.Close();
+            }
+        }
+    }
+}
