@@ -42,8 +42,15 @@ namespace Tests
             m_Process = Process.Start(new ProcessStartInfo("python3", Path.Combine(Root, "stubs", script) + " " + args) { UseShellExecute = false, RedirectStandardOutput = true });
         }
 
+        // the device stops answering, as one that is switched off
+        public void Pause()
+        {
+            Process.Start("kill", "-STOP " + m_Process.Id).WaitForExit();
+        }
+
         public void Dispose()
         {
+            Process.Start("kill", "-CONT " + m_Process.Id).WaitForExit();
             if (!m_Process.HasExited)
             {
                 Process.Start("kill", m_Process.Id.ToString()).WaitForExit();

@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TordeRen;
+using Xunit;
+
+namespace Tests
+{
+    // The main window's BRITERIX jobs against stubs/briterix_device.py (a MARWIS at A001)
+    public class BriterixJobTests
+    {
+        // B1: the port is chosen and opened; the dialog is enabled and the device object follows To
+        public static Form1 Connected(StandIn dev)
+        {
+            Form1 f = L2PJobTests.Open();
+            Ui.Find<RadioButton>(f, "rb_briterix").PerformClick();
+            Ui.Find<ComboBox>(f.BRITERIX_devctrl, "cb_ports").Text = dev.Port;
+            Ui.Find<Button>(f.BRITERIX_devctrl, "btn_devopen").PerformClick();
+            Assert.NotNull(f.BRITERIX_devctrl.FrameControl);
+            return f;
+        }
+
+        static Control Dialog(Form1 f)
+        {
+            return Ui.Find<GroupBox>(f, "gp_predef_commands").Parent;
+        }
+
+        static string Click(Control root, string Button)
+        {
+            Ui.Find<Button>(root, Button).PerformClick();
+            Ui.Pump(100);
+            return Ui.Decoded((Form)root.FindForm());
+        }
+
+        [Fact]
+        public void B1_B3_ConnectsAndRunsPredefinedCommands()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                Form1 f = Connected(dev);
+                Control dlg = Dialog(f);
+                Assert.IsType<JalmeNo.Device_MARWIS_BRITERIX>(f.BRITERIX_devctrl.DeviceSpecificObject);
+                Assert.Contains("Status Frame Response|Status|0|OK|From|A001|To|F001", Click(dlg, "btn_sendstatus"));
+                Assert.Contains("Reset Response", Click(dlg, "btn_reset"));
+
+                Click(dlg, "btn_readavailabelchannels");
+                Assert.Equal(new[] { "100", "110", "900" }, Ui.Find<ComboBox>(dlg, "cb_channels").Items.Cast<string>().ToArray());
+                Assert.Contains("|F32|", Click(dlg, "btn_readchannel"));
+                Assert.Contains("Surface Temp", Click(dlg, "btn_readinfo"));
+
+                ComboBox info = Ui.Find<ComboBox>(dlg, "cb_devInfo");
+                string[] expect = { "MARWIS", "MARWIS stand-in", "HW-Version|18", "Laufende Nummer|4711", "Bootloader Version|19" };
+                for (int i = 0; i < expect.Length; i++)
+                {
+                    info.SelectedIndex = i;
+                    Assert.Contains(expect[i], Click(dlg, "btn_devinfo"));
+                }
+                Assert.Contains("HW Version|18|SW Version|33", Click(dlg, "btn_fwVersion"));
+
+                // a channel the device lacks gives its error status
+                Ui.Find<ComboBox>(dlg, "cb_channels").Text = "5";
+                Assert.Contains("ungültiger Kanal", Click(dlg, "btn_readchannel"));
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void B2_RawFrameWithAddresses()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                Form1 f = Connected(dev);
+                Control panel = Ui.Field<Control>(f, "m_BRITERIX_UsrCtrl_RawFrame");
+                Ui.Find<TextBox>(panel, "tb_command").Text = "2D";
+                Ui.Find<TextBox>(panel, "tb_version").Text = "1";
+                Assert.Equal("", Ui.Find<TextBox>(f, "tb_rawframe").Text);
+                Ui.Find<TextBox>(panel, "tb_version").Text = "10";
+                string noPayload = Ui.Find<TextBox>(f, "tb_rawframe").Text;
+                Assert.StartsWith("01 10 01 A0 01 F0 02 02 2D 10 03", noPayload);
+                Ui.Find<TextBox>(panel, "tb_payload").Text = "100";
+                Assert.Equal(noPayload, Ui.Find<TextBox>(f, "tb_rawframe").Text);
+                Ui.Find<TextBox>(panel, "tb_payload").Text = "10";
+                Assert.StartsWith("01 10 01 A0 01 F0 03 02 2D 10 10 03", Ui.Find<TextBox>(f, "tb_rawframe").Text);
+                Assert.Equal("10", Ui.Find<TextBox>(f, "tb_rawframe_len").Text);
+                Assert.Contains("Device Name|MARWIS", Click(panel, "btn_send"));
+
+                // a typed raw frame is parsed back into the fields
+                Ui.Find<TextBox>(f, "tb_rawframe").Text = Utilities.Utils.ByteArrayToString(BRITERIX.BRITERIX_Request.Gen_StatusRequest(new BRITERIX.BRITERIX_Address(0xA001), new BRITERIX.BRITERIX_Address(0xF001)).RawFrame);
+                Assert.Equal("26", Ui.Find<TextBox>(panel, "tb_command").Text);
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void B3_NoReplyWithinTheTimeoutLeavesNoResponse()
+        {
+            using (StandIn dev = StandIn.Briterix("--addr A002"))
+            {
+                Form1 f = Connected(dev);
+                Assert.Null(f.SendRawFrameBRITERIX(BRITERIX.BRITERIX_Request.Gen_StatusRequest(f.ToAddress(), f.FromAddress())));
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void B4_PollWindowShowsValuesAndDashesWithoutReply()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                Form1 f = Connected(dev);
+                Ui.Find<Button>(f, "btn_polldata").PerformClick();
+                Form_PollChannels poll = Application.OpenForms.OfType<Form_PollChannels>().Single();
+                Button add = Ui.Find<Button>(poll, "btn_add");
+                for (int i = 0; i < 12; i++)
+                    add.PerformClick();
+                Assert.Equal(10, poll.Controls.OfType<UserControl_PollChannel>().Count());
+                Ui.Find<Button>(poll, "btn_remove").PerformClick();
+                UserControl_PollChannel row = poll.Controls.OfType<UserControl_PollChannel>().First();
+                row.Controls.OfType<TextBox>().First().Text = "110";
+                Assert.Equal("Water Film", row.Controls.OfType<Label>().ElementAt(1).Text.TrimEnd('\0'));
+                Ui.Find<ComboBox>(poll, "cb_interval").SelectedIndex = 1;
+                TextBox[] boxes = row.Controls.OfType<TextBox>().ToArray();
+                Ui.WaitFor(() => boxes[4].Text.EndsWith("ms") ? "" : null);
+                Assert.Equal("OK", boxes[3].Text);
+                Assert.StartsWith("0x", boxes[2].Text);
+                dev.Pause();
+                Ui.WaitFor(() => boxes[1].Text == "---" ? "" : null);
+                poll.Close();
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void B5_MonitorSendsVAndTypedLines()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                Form1 f = Connected(dev);
+                Ui.Find<Button>(f, "btn_monitor").PerformClick();
+                CommandMonitor mon = Application.OpenForms.OfType<CommandMonitor>().Single();
+                RichTextBox rtb = Ui.Find<RichTextBox>(mon, "rtb_monitor");
+                Assert.StartsWith("MARWIS stand-in, SW 2.1", rtb.Text);
+                rtb.AppendText("T\n");
+                mon.GetType().GetMethod("OnKeyPressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mon, new object[] { rtb, new KeyPressEventArgs('\r') });
+                Assert.Contains("uptime", rtb.Text);
+                mon.Close();
+                f.Close();
+            }
+        }
+    }
+}
