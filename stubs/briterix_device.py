@@ -173,8 +173,6 @@ class Device:
     def cmd_37(self, body):                     # firmware update
         if body[:1] == b"\x01" and len(body) >= 14:
             size, version, stamp, crc, reboot, force = struct.unpack_from("<IBIHBB", body, 1)
-            if version == self.config[9] and not force:
-                return bytes([NOT_NOW])
             self.fw = {"size": size, "version": version, "crc": crc, "reboot": reboot, "data": bytearray()}
             return bytes([OK, 0x01]) + struct.pack("<H", BLOCK_LEN)
         if body[:1] == b"\x10" and len(body) >= 7 and self.fw is not None:

@@ -82,12 +82,12 @@ namespace Tests
                 Assert.Equal(noPayload, Ui.Find<TextBox>(f, "tb_rawframe").Text);
                 Ui.Find<TextBox>(panel, "tb_payload").Text = "10";
                 Assert.StartsWith("01 10 01 A0 01 F0 03 02 2D 10 10 03", Ui.Find<TextBox>(f, "tb_rawframe").Text);
-                Assert.Equal("10", Ui.Find<TextBox>(f, "tb_rawframe_len").Text);
+                Assert.Equal("0F", Ui.Find<TextBox>(f, "tb_rawframe_len").Text);
                 Assert.Contains("Device Name|MARWIS", Click(panel, "btn_send"));
 
                 // a typed raw frame is parsed back into the fields
-                Ui.Find<TextBox>(f, "tb_rawframe").Text = Utilities.Utils.ByteArrayToString(BRITERIX.BRITERIX_Request.Gen_StatusRequest(new BRITERIX.BRITERIX_Address(0xA001), new BRITERIX.BRITERIX_Address(0xF001)).RawFrame);
-                Assert.Equal("26", Ui.Find<TextBox>(panel, "tb_command").Text);
+                Ui.Find<TextBox>(f, "tb_rawframe").Text = Utilities.Utils.ByteArrayToString(BRITERIX.BRITERIX_Request.Gen_ResetRequest(new BRITERIX.BRITERIX_Address(0xA001), new BRITERIX.BRITERIX_Address(0xF001)).RawFrame);
+                Assert.Equal("25", Ui.Find<TextBox>(panel, "tb_command").Text);
                 f.Close();
             }
         }

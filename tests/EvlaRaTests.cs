@@ -1,0 +1,69 @@
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Tests
+{
+    // The updater run as its user runs it: a process with arguments and an exit code
+    public class EvlaRaTests
+    {
+        static Process Start(string Args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("mono", Path.Combine(StandIn.Root, "bin", "EvlaRa.exe") + " " + Args) { UseShellExecute = false };
+            return Process.Start(psi);
+        }
+
+        static int Run(string Args)
+        {
+            Process p = Start(Args);
+            Assert.True(p.WaitForExit(60000));
+            return p.ExitCode;
+        }
+
+        [Fact]
+        public void E1_UpdatesTheDeviceAndExitsWithZero()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                byte[] image = TestImage.Data(1000);
+                string file = TestImage.Write(Path.Combine(dev.Dir, "fw.hex.bin"), image, 0x22);
+                Assert.Equal(0, Run(dev.Port + " 19200 A001 " + file + " -r"));
+                Assert.Equal(image, File.ReadAllBytes(dev.FwOut));
+            }
+        }
+
+        [Fact]
+        public void E1_ErrorCodes()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                string file = TestImage.Write(Path.Combine(dev.Dir, "fw.bin.img"), TestImage.Data(100), 0x21);
+                Assert.Equal(2, Run(dev.Port + " 19200 A001 " + Path.Combine(dev.Dir, "missing.bin")));
+                Assert.Equal(4, Run(Path.Combine(dev.Dir, "noport") + " 19200 A001 " + file));
+                dev.Pause();
+                Assert.Equal(5, Run(dev.Port + " 19200 A001 " + file + " -f"));
+            }
+        }
+
+        [Fact]
+        public void E2_WrongArgumentsGiveOne()
+        {
+            Assert.Equal(1, Run(""));
+        }
+
+        [Fact]
+        public void E3_ClosingTheWindowAbortsWithSeven()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                string file = TestImage.Write(Path.Combine(dev.Dir, "big.img"), TestImage.Data(2000000), 0x22);
+                Process p = Start(dev.Port + " 19200 A001 " + file);
+                Thread.Sleep(3000);
+                Process.Start("python3", Path.Combine(StandIn.Root, "tests", "closewindow.py") + " EvlaRa").WaitForExit();
+                Assert.True(p.WaitForExit(60000));
+                Assert.Equal(7, p.ExitCode);
+            }
+        }
+    }
+}
