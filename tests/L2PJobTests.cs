@@ -95,5 +95,56 @@ namespace Tests
                 f.Close();
             }
         }
+
+        [Fact]
+        public void L2_RawFrameIsBuiltAndSent()
+        {
+            using (StandIn dev = StandIn.L2P())
+            {
+                Form1 f = Connected(dev);
+                Control panel = Ui.Field<Control>(f, "m_L2P_UsrCtrl_RawFrame");
+                Ui.Find<TextBox>(panel, "tb_command").Text = "26";
+                Ui.Find<TextBox>(panel, "tb_version").Text = "10";
+                Assert.StartsWith("01 10 00 00 00 00 02 02 26 10 03", Ui.Find<TextBox>(f, "tb_rawframe").Text);
+                Assert.Equal("0E", Ui.Find<TextBox>(f, "tb_rawframe_len").Text);
+                Ui.Find<Button>(panel, "btn_send").PerformClick();
+                Assert.Contains("Status Frame Response", Ui.Decoded(f));
+                Assert.Equal("10", Ui.Find<TextBox>(f, "tb_rawrecvframe_len").Text);
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void L4_AdjustmentListsAndWritesValues()
+        {
+            using (StandIn dev = StandIn.L2P())
+            {
+                Form1 f = Connected(dev);
+                Ui.Find<Button>(f, "btn_adjustment").PerformClick();
+                Form adj = Application.OpenForms.OfType<JalmeNo.Form_L2P_ConfigurationParms>().Single();
+                TextBox[] values = adj.Controls.OfType<TextBox>().ToArray();
+                Assert.Equal(new[] { "0", "1.0", "4" }, values.Select(t => t.Text).ToArray());
+                values[2].Text = "7";
+                adj.Controls.OfType<Button>().ElementAt(2).PerformClick();
+                adj.Close();
+                Ui.Find<Button>(f, "btn_adjustment").PerformClick();
+                adj = Application.OpenForms.OfType<JalmeNo.Form_L2P_ConfigurationParms>().Single();
+                Assert.Equal("7", adj.Controls.OfType<TextBox>().ElementAt(2).Text);
+                adj.Close();
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void L4_DeviceWithoutParametersIsNotSupported()
+        {
+            using (StandIn dev = StandIn.L2P("--no-adjust"))
+            {
+                Form1 f = Connected(dev);
+                var msgs = Ui.Answering(() => Ui.Find<Button>(f, "btn_adjustment").PerformClick(), DialogResult.OK);
+                Assert.Equal(new[] { "Device not supported" }, msgs);
+                f.Close();
+            }
+        }
     }
 }
