@@ -624,6 +624,7 @@ namespace TordeRen
             {
                 m_UsrCtrl_L2PDevice.Close();
                 m_UsrCtrl_BRITERIXDevice.Close();
+                updateDevStatus(false);
             }
             m_CurProtocol = SelProtocol;
             switch (m_CurProtocol)
