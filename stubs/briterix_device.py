@@ -14,7 +14,7 @@ import struct
 import sys
 import time
 
-from devicecommon import crc16, open_pty, serve
+from devicecommon import channel_list, crc16, fixed, open_pty, seal, serve
 
 OK, UNKNOWN_CMD, BAD_PARAM, BAD_PIN, BAD_ADDR, BAD_CHANNEL, NOT_NOW, FW_CRC = 0, 0x10, 0x11, 0x14, 0x23, 0x24, 0x25, 0x81
 CONFIG_PIN, TEST_PIN = 0x2209, 0x7322
@@ -22,10 +22,6 @@ PROTECTED = 14          # the version block and the device id take the PIN write
 BLOCK_LEN = 128
 # data types of the frames
 F32, U16, U32 = 22, 18, 20
-
-
-def fixed(text, size):
-    return text.encode("ascii")[:size].ljust(size, b"\0")
 
 
 def default_config():
@@ -73,8 +69,7 @@ class Device:
         if cmd != 0x26:
             self.last_status = payload[0]
         out = bytes([0x01, 0x10, frame[4], frame[5], self.addr & 0xFF, self.addr >> 8, len(payload) + 2, 0x02, cmd, ver]) + payload + b"\x03"
-        crc = crc16(out)
-        return out + bytes([crc & 0xFF, crc >> 8, 0x04])
+        return seal(out)
 
     def cmd_26(self, body):                     # status
         return bytes([OK, self.last_status])
@@ -103,8 +98,7 @@ class Device:
         if sub == 0x13:
             return bytes([OK, sub]) + bytes(self.config[0:13])
         if sub == 0x16:
-            chans = sorted(self.channels())
-            return bytes([OK, sub, len(chans)]) + b"".join(struct.pack("<H", c) for c in chans)
+            return channel_list(OK, sub, self.channels())
         if sub == 0x30 and len(body) >= 3:
             number = struct.unpack_from("<H", body, 1)[0]
             info = self.channels().get(number)

@@ -1,6 +1,7 @@
 """Shared parts of the device stand-ins: the frame CRC and a raw pseudo-terminal to talk on."""
 import os
 import select
+import struct
 import tty
 
 
@@ -12,6 +13,23 @@ def crc16(data):
         for _ in range(8):
             crc = (crc >> 1) ^ 0x8408 if crc & 1 else crc >> 1
     return crc
+
+
+def fixed(text, size, encoding="ascii"):
+    """text in a zero-padded field of size bytes"""
+    return text.encode(encoding)[:size].ljust(size, b"\0")
+
+
+def seal(frame):
+    """frame up to and including 0x03, completed with its CRC (low byte first) and 0x04"""
+    crc = crc16(frame)
+    return frame + bytes([crc & 0xFF, crc >> 8, 0x04])
+
+
+def channel_list(status, sub, numbers):
+    """payload of an available-channels reply: count, then each number low byte first"""
+    numbers = sorted(numbers)
+    return bytes([status, sub, len(numbers)]) + b"".join(struct.pack("<H", n) for n in numbers)
 
 
 def open_pty():

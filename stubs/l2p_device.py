@@ -16,7 +16,7 @@ import sys
 import threading
 import time
 
-from devicecommon import crc16, open_pty, serve
+from devicecommon import channel_list, crc16, fixed, open_pty, seal, serve
 
 OK, UNKNOWN_CMD, BAD_PARAM, BAD_PIN, BAD_CHANNEL, FW_CRC = 0, 0x10, 0x11, 0x14, 0x24, 0x81
 ADJ_PIN = 0x2A68E80C
@@ -25,9 +25,6 @@ U8, S16, F32, U32 = 16, 19, 22, 20
 FORMATS = {U8: "<B", S16: "<h", F32: "<f", U32: "<I"}
 SIZES = {U8: 1, S16: 2, F32: 4, U32: 4}
 
-
-def fixed(text, size, encoding="ascii"):
-    return text.encode(encoding)[:size].ljust(size, b"\0")
 
 
 class Device:
@@ -58,8 +55,7 @@ class Device:
         if cmd != 0x26:
             self.last_status = payload[0]
         out = bytes([0x01, 0x10, 0, 0, 0, 0, len(payload) + 2, 0x02, cmd, ver]) + payload + b"\x03"
-        crc = crc16(out)
-        return out + bytes([crc & 0xFF, crc >> 8, 0x04])
+        return seal(out)
 
     def cmd_26(self, body):                     # status
         return bytes([OK, self.last_status])
@@ -87,8 +83,7 @@ class Device:
             text = time.strftime("%Y-%m-%d %H:%M", time.gmtime(self.start)).encode("ascii")
             return bytes([OK, sub, len(text)]) + text
         if sub == 0x16:
-            chans = sorted(self.channels())
-            return bytes([OK, sub, len(chans)]) + b"".join(struct.pack("<H", c) for c in chans)
+            return channel_list(OK, sub, self.channels())
         if sub == 0x30 and len(body) >= 3:
             number = struct.unpack_from("<H", body, 1)[0]
             info = self.channels().get(number)

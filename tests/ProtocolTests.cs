@@ -15,8 +15,7 @@ namespace Tests
         // A reply as the device frames it: header, status and data, 03, CRC low byte first, 04
         public static byte[] BriterixReply(byte Cmd, params byte[] Payload)
         {
-            byte[] req = new BRITERIX_Request(F001, A001, Cmd, 0x10, ref Payload).RawFrame;
-            return req;
+            return new BRITERIX_Request(F001, A001, Cmd, 0x10, ref Payload).RawFrame;
         }
 
         [Fact]

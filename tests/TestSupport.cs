@@ -115,10 +115,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// Answers the modal dialogs that open while Action runs: a message box with Answer (its
-        /// text is kept in Messages), a file dialog with FileName. Returns the message texts.
+        /// Answers the message boxes that open while Action runs with Answer and returns their
+        /// texts.
         /// </summary>
-        public static List<string> Answering(Action Action, DialogResult Answer = DialogResult.Yes, string FileName = null)
+        public static List<string> Answering(Action Action, DialogResult Answer = DialogResult.Yes)
         {
             List<string> Messages = new List<string>();
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
@@ -132,16 +132,6 @@ namespace Tests
                         FieldInfo fi = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                         Messages.Add(fi != null ? (string)fi.GetValue(f) : f.Text);
                         f.DialogResult = Answer;
-                    }
-                    else if (FileName != null && f.Visible && f.Modal)
-                    {
-                        ComboBox name = Descendants(f).OfType<ComboBox>().LastOrDefault();
-                        Button ok = Descendants(f).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
-                        if (name != null && ok != null)
-                        {
-                            name.Text = FileName;
-                            ok.PerformClick();
-                        }
                     }
                 }
             };
