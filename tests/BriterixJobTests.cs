@@ -148,5 +148,29 @@ namespace Tests
                 f.Close();
             }
         }
+
+        [Fact]
+        public void B7_FirmwareUpdateWithRebootAndForce()
+        {
+            using (StandIn dev = StandIn.Briterix())
+            {
+                Form1 f = Connected(dev);
+                Control dlg = Dialog(f);
+                Ui.Find<CheckBox>(dlg, "cb_fwupdate_reboot").Checked = true;
+                Ui.Find<CheckBox>(dlg, "cb_fwupdate_force").Checked = true;
+                byte[] image = TestImage.Data(1000);
+                string file = TestImage.Write(Path.Combine(dev.Dir, "fw.img"), image, 0x22);
+                var msgs = Ui.Answering(() =>
+                {
+                    Ui.Find<Button>(dlg, "btn_fwupdate").PerformClick();
+                    Ui.WaitFor(() => Ui.Find<Button>(dlg, "btn_fwupdate").Enabled ? "" : null, 30000);
+                }, DialogResult.Yes, Ui.Field<FileDialog>(dlg, "openFileDialog1"), file);
+                Assert.StartsWith("ProjectNumber\t= 660", msgs[0]);
+                Assert.StartsWith("Firmware updated sucessfully", msgs[1]);
+                Assert.Equal(image, File.ReadAllBytes(dev.FwOut));
+                Assert.Equal(0, Ui.Find<ProgressBar>(dlg, "pb_fwupdate").Value);
+                f.Close();
+            }
+        }
     }
 }

@@ -146,5 +146,35 @@ namespace Tests
                 f.Close();
             }
         }
+
+        [Fact]
+        public void L5_FirmwareUpdateAndInvalidFile()
+        {
+            using (StandIn dev = StandIn.L2P())
+            {
+                Form1 f = Connected(dev);
+                Button update = Ui.Find<Button>(f, "btn_fwupdate");
+                FileDialog dialog = Ui.Field<FileDialog>(update.Parent.Parent, "openFileDialog1");
+                byte[] image = TestImage.Data(700);
+                string file = TestImage.Write(Path.Combine(dev.Dir, "fw.img"), image, 0x22);
+                var msgs = Ui.Answering(() =>
+                {
+                    update.PerformClick();
+                    Ui.WaitFor(() => update.Enabled ? "" : null, 30000);
+                }, DialogResult.Yes, dialog, file);
+                Assert.StartsWith("ProjectNumber\t= 660", msgs[0]);
+                Assert.Equal("Firmware updated sucessfully", msgs[1]);
+                Assert.Equal(image, File.ReadAllBytes(dev.FwOut));
+
+                File.WriteAllBytes(file, new byte[] { 8, 0, 0, 0, 1, 2 });
+                msgs = Ui.Answering(() =>
+                {
+                    update.PerformClick();
+                    Ui.Pump(2000);
+                }, DialogResult.OK, dialog, file);
+                Assert.Equal(new[] { "Invalid FW-File!" }, msgs);
+                f.Close();
+            }
+        }
     }
 }

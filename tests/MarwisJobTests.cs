@@ -75,15 +75,22 @@ namespace Tests
                 Assert.Contains("Progress|100%", click("btn_cal_adj_profile_status"));
                 Assert.Contains("Adjustment Profile BIN", click("btn_read_adj_profile_bin"));
 
-                // the profile written BIN is the one read back
-                BRITERIX.BRITERIX_Request w = BRITERIX_Request_MARWIS.Gen_WriteAdjProfileBin(f.ToAddress(), f.FromAddress(), 2, TestProfile(1));
-                Assert.Equal(0, ((BRITERIX_Response_MARWIS)f.BRITERIX_devctrl.FrameControl.SendRawFrame(w, false)).Status);
-                BRITERIX_Response_MARWIS r = (BRITERIX_Response_MARWIS)f.BRITERIX_devctrl.FrameControl.SendRawFrame(
-                    BRITERIX_Request_MARWIS.Gen_ReadAdjProfileBin(f.ToAddress(), f.FromAddress(), 2), false);
-                Assert.Equal(TestProfile(1), r.AdjProfileDump);
+                // read file saves profile 1, write file sends it to profile 3
+                string adj = Path.Combine(dev.Dir, "p1.adj");
+                Ui.Answering(() => click("btn_adj_read_file"), DialogResult.OK, Ui.Field<FileDialog>(panel, "saveFileDialog_ADJ"), adj);
+                Assert.Equal(TestProfile(1), File.ReadAllBytes(adj));
+                Ui.Find<ComboBox>(panel, "cb_read_adj_profile").Text = "3";
+                var msgs = Ui.Answering(() => click("btn_adj_write_file"), DialogResult.OK, Ui.Field<FileDialog>(panel, "openFileDialog_ADJ"), adj);
+                Assert.Equal(new[] { "Adjustment profile written to device successfully!" }, msgs);
+                BRITERIX_Response_MARWIS read = (BRITERIX_Response_MARWIS)f.BRITERIX_devctrl.FrameControl.SendRawFrame(
+                    BRITERIX_Request_MARWIS.Gen_ReadAdjProfileBin(f.ToAddress(), f.FromAddress(), 3), false);
+                Assert.Equal(TestProfile(1), read.AdjProfileDump);
+                Ui.Find<ComboBox>(panel, "cb_read_adj_profile").Text = "11";
+                msgs = Ui.Answering(() => click("btn_adj_write_file"), DialogResult.OK, Ui.Field<FileDialog>(panel, "openFileDialog_ADJ"), adj);
+                Assert.Equal(new[] { "Writing Adjustment profile failed!" }, msgs);
 
                 // a profile number the device lacks gives an error reply without a dump
-                r = (BRITERIX_Response_MARWIS)f.BRITERIX_devctrl.FrameControl.SendRawFrame(
+                BRITERIX_Response_MARWIS r = (BRITERIX_Response_MARWIS)f.BRITERIX_devctrl.FrameControl.SendRawFrame(
                     BRITERIX_Request_MARWIS.Gen_ReadAdjProfileBin(f.ToAddress(), f.FromAddress(), 9), false);
                 Assert.NotEqual(0, r.Status);
                 Assert.Null(r.AdjProfileDump);

@@ -94,7 +94,10 @@ namespace Tests
 
         public static T Field<T>(object Owner, string Name)
         {
-            return (T)Owner.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
+            Type t = Owner.GetType();
+            while (t.GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance) == null)
+                t = t.BaseType;
+            return (T)t.GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
         }
 
         // texts of all text boxes of the decoded view
@@ -116,9 +119,9 @@ namespace Tests
 
         /// <summary>
         /// Answers the message boxes that open while Action runs with Answer and returns their
-        /// texts.
+        /// texts; a file dialog that opens is given FileName.
         /// </summary>
-        public static List<string> Answering(Action Action, DialogResult Answer = DialogResult.Yes)
+        public static List<string> Answering(Action Action, DialogResult Answer = DialogResult.Yes, FileDialog Dialog = null, string FileName = null)
         {
             List<string> Messages = new List<string>();
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
@@ -133,6 +136,11 @@ namespace Tests
                         Messages.Add(fi != null ? (string)fi.GetValue(f) : f.Text);
                         f.DialogResult = Answer;
                     }
+                }
+                if (Dialog != null && Field<Form>(Dialog, "form").Visible)
+                {
+                    Field<ComboBox>(Dialog, "fileNameComboBox").Text = FileName;
+                    Field<Button>(Dialog, "openSaveButton").PerformClick();
                 }
             };
             t.Start();

@@ -326,8 +326,17 @@ namespace TordeRen
             L2P.L2P_Response Response = null;
 
             Hexmerge.HexmergeFile hmf = new Hexmerge.HexmergeFile(m_BinFile);
-            hmf.Open();
-            Hexmerge.BINFileInfo bi = hmf.Check();
+            Hexmerge.BINFileInfo bi;
+            try
+            {
+                hmf.Open();
+                bi = hmf.Check();
+            }
+            catch
+            {
+                MessageBox.Show("Invalid FW-File!");
+                return;
+            }
             uint fw_size = bi.fw_size;
             byte sw_version = (byte)bi.sw_version;
             uint sw_time = bi.sw_time;
