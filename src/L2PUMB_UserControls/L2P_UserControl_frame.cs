@@ -74,7 +74,7 @@ namespace L2PUMB_UserControls
                 tb.TextChanged += new EventHandler(this.OnFieldChanged);
             }
             gp_frame.Controls.Add(tb);
-            m_xPos += Math.Max(Width, 50) + 6;
+            m_xPos += Math.Max(Width, 60) + 6;
             return tb;
         }
 

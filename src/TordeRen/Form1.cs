@@ -86,7 +86,7 @@ namespace TordeRen
             m_UsrCtrl_BRITERIXDevice.evRequestSendEvent += c_RequestSend;
             this.Controls.Add(m_UsrCtrl_BRITERIXDevice);
 
-            panels_xpos += Math.Max(m_UsrCtrl_L2PDevice.Width, m_UsrCtrl_L2PDevice.Width) + 8;
+            panels_xpos += Math.Max(m_UsrCtrl_L2PDevice.Width, m_UsrCtrl_BRITERIXDevice.Width) + 8;
             Point CtrlDiaPos = new Point(panels_xpos, panels_ypos);
 
             // create L2P device control panel
