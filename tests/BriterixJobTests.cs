@@ -117,8 +117,13 @@ namespace Tests
                 Assert.Equal(10, poll.Controls.OfType<UserControl_PollChannel>().Count());
                 Ui.Find<Button>(poll, "btn_remove").PerformClick();
                 UserControl_PollChannel row = poll.Controls.OfType<UserControl_PollChannel>().First();
-                row.Controls.OfType<TextBox>().First().Text = "110";
+                TextBox channel = row.Controls.OfType<TextBox>().First();
+                channel.Focus();
+                channel.Text = "110";
                 Assert.Equal("Water Film", row.Controls.OfType<Label>().ElementAt(1).Text.TrimEnd('\0'));
+                // the decoded reply leaves the focus in the box the user types in
+                Ui.Pump(200);
+                Assert.True(channel.Focused);
                 Ui.Find<ComboBox>(poll, "cb_interval").SelectedIndex = 1;
                 TextBox[] boxes = row.Controls.OfType<TextBox>().ToArray();
                 Ui.WaitFor(() => boxes[4].Text.EndsWith("ms") ? "" : null);
@@ -141,9 +146,13 @@ namespace Tests
                 CommandMonitor mon = Application.OpenForms.OfType<CommandMonitor>().Single();
                 RichTextBox rtb = Ui.Find<RichTextBox>(mon, "rtb_monitor");
                 Assert.StartsWith("MARWIS stand-in, SW 2.1", rtb.Text);
-                rtb.AppendText("T\n");
-                mon.GetType().GetMethod("OnKeyPressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(mon, new object[] { rtb, new KeyPressEventArgs('\r') });
-                Assert.Contains("uptime", rtb.Text);
+                // T and Enter as the keyboard gives them: key down, its character, key up
+                System.Reflection.MethodInfo wndProc = typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                foreach (var key in new[] { Tuple.Create(Keys.T, 'T'), Tuple.Create(Keys.Enter, '\r') })
+                    foreach (int msg in new[] { 0x100, 0x102, 0x101 })
+                        wndProc.Invoke(rtb, new object[] { Message.Create(rtb.Handle, msg, (IntPtr)(msg == 0x102 ? key.Item2 : (int)key.Item1), IntPtr.Zero) });
+                Assert.Equal("T", rtb.Lines[1]);
+                Assert.StartsWith("uptime", rtb.Lines[2]);
                 mon.Close();
                 f.Close();
             }

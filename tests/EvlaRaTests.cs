@@ -41,6 +41,11 @@ namespace Tests
                 string file = TestImage.Write(Path.Combine(dev.Dir, "fw.bin.img"), TestImage.Data(100), 0x21);
                 Assert.Equal(2, Run(dev.Port + " 19200 A001 " + Path.Combine(dev.Dir, "missing.bin")));
                 Assert.Equal(4, Run(Path.Combine(dev.Dir, "noport") + " 19200 A001 " + file));
+                // the device refuses an image whose CRC field is wrong
+                byte[] refused = File.ReadAllBytes(file);
+                refused[28] ^= 0xFF;
+                File.WriteAllBytes(file + ".crc", refused);
+                Assert.Equal(6, Run(dev.Port + " 19200 A001 " + file + ".crc"));
                 dev.Pause();
                 Assert.Equal(5, Run(dev.Port + " 19200 A001 " + file + " -f"));
             }

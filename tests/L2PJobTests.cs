@@ -19,12 +19,12 @@ namespace Tests
         }
 
         // L1: the scanner finds the device, Connect opens it and enables the L2P dialog
-        public static Form1 Connected(StandIn dev)
+        public static Form1 Connected(StandIn dev, string Name = "T660")
         {
             Form1 f = Open();
             Button open = Ui.Find<Button>(f.L2P_devctrl, "btn_devopen");
             Ui.WaitFor(() => open.Enabled ? "" : null);
-            Assert.Equal("T660", Ui.Find<ComboBox>(f.L2P_devctrl, "cb_usbdevices").Text);
+            Assert.Equal(Name, Ui.Find<ComboBox>(f.L2P_devctrl, "cb_usbdevices").Text);
             open.PerformClick();
             Assert.Equal("Disconnect", open.Text);
             return f;
@@ -83,6 +83,17 @@ namespace Tests
         }
 
         [Fact]
+        public void L1_DeviceWithoutOwnDeviceObjectConnects()
+        {
+            using (StandIn dev = StandIn.L2P("--pid 0610"))
+            {
+                Form1 f = Connected(dev, "T610");
+                Assert.Contains("Status Frame Response", Click(f, "btn_sendstatus"));
+                f.Close();
+            }
+        }
+
+        [Fact]
         public void L1_UnpluggingAnOpenDeviceClosesIt()
         {
             using (StandIn dev = StandIn.L2P("--unplug-after 4"))
@@ -110,6 +121,13 @@ namespace Tests
                 Ui.Find<Button>(panel, "btn_send").PerformClick();
                 Assert.Contains("Status Frame Response", Ui.Decoded(f));
                 Assert.Equal("10", Ui.Find<TextBox>(f, "tb_rawrecvframe_len").Text);
+
+                // a payload typed key by key, each at the caret
+                TextBox payload = Ui.Find<TextBox>(panel, "tb_payload");
+                foreach (char c in "A1B2C3D4")
+                    payload.SelectedText = c.ToString();
+                Assert.Equal("A1 B2 C3 D4", payload.Text);
+                Assert.Contains(" 26 10 A1 B2 C3 D4 03 ", Ui.Find<TextBox>(f, "tb_rawframe").Text);
                 f.Close();
             }
         }

@@ -390,7 +390,7 @@ namespace EvlaRa
                 LogMsg("Firmware donwload aborted");
                 error = 7;  // process aborted by the user
             }
-            else if ((responseTransf == null) || (Response == null))
+            else if ((responseTransf == null) || (Response == null) || (responseTransf.Status != L2P.L2P_Status.L2P_STATUS_OK) || (responseTransf.Valid == false))
             {
                 LogMsg("Firmware donwload failed");
                 error = 6;  // data transfer failed

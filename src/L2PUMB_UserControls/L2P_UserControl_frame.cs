@@ -102,10 +102,14 @@ namespace L2PUMB_UserControls
             m_ParentForm.SendRawFrameL2P();
         }
 
+        // a changed field keeps the caret after its text, so the user's typing goes on at the end
         protected void SetField(TextBox tb, string value)
         {
+            if (tb.Text == value)
+                return;
             m_bSetByProgram = true;
             tb.Text = value;
+            tb.SelectionStart = tb.TextLength;
             m_bSetByProgram = false;
         }
 

@@ -33,11 +33,13 @@ namespace TordeRen
             }
         }
 
-        private void OnKeyPressed(object sender, KeyPressEventArgs e)
+        // Enter is taken on KeyUp, once its line break is in the box, so the typed line is the
+        // second-to-last one and the reply starts on a line of its own.
+        private void OnKeyPressed(object sender, KeyEventArgs e)
         {
             BRITERIX_Request RawRequest = null;
             
-            if (e.KeyChar == '\r')
+            if (e.KeyCode == Keys.Enter)
             {
                 // Despite its name, this is the index of the second-to-last line. With fewer than
                 // two lines, nothing is sent.
@@ -96,7 +98,7 @@ namespace TordeRen
             this.rtb_monitor.Size = new System.Drawing.Size(783, 309);
             this.rtb_monitor.TabIndex = 0;
             this.rtb_monitor.Text = "";
-            this.rtb_monitor.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnKeyPressed);
+            this.rtb_monitor.KeyUp += new System.Windows.Forms.KeyEventHandler(this.OnKeyPressed);
             // 
             // CommandMonitor
             // 

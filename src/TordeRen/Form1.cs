@@ -340,10 +340,14 @@ namespace TordeRen
                 gp_decodedframe.AutoSize = true;
                 gp_decodedframe.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
                 // Visible is set through BeginInvoke, so the sub form is shown only after this
-                // handler returns and the group box has taken it in.
+                // handler returns and the group box has taken it in. Showing a form focuses it, so
+                // the focus is given back to the control that had it (the poll row, the monitor).
                 this.BeginInvoke(new Action(() =>
                 {
+                    Control focused = FocusedControl(Application.OpenForms);
                     m_SubForm.Visible = true;
+                    if (focused != null)
+                        focused.Focus();
                 }));
                 m_SubForm.Refresh();
             }
@@ -354,6 +358,16 @@ namespace TordeRen
                 m_L2P_UsrCtrl_RawFrame.Refresh();
         }
 
+        private static Control FocusedControl(System.Collections.IEnumerable Controls)
+        {
+            foreach (Control c in Controls)
+            {
+                Control focused = c.Focused ? c : FocusedControl(c.Controls);
+                if (focused != null)
+                    return focused;
+            }
+            return null;
+        }
 
         // is called, on user form control button click
         public delegate BRITERIX_Response SendRawFrameBRITERIX_Delegate(BRITERIX_Request NewRequest, bool bDecode = true);

@@ -335,6 +335,8 @@ namespace TordeRen
                         //Non-specific device object
                         
                         m_DeviceSpecificObject              = DeviceSpecific.getDeviceObject((Device_ProjectID)CurPID, Device_ClassID.Dev_Class_Unknown);
+                        if (m_DeviceSpecificObject == null)
+                            m_DeviceSpecificObject          = new DeviceSpecific();
                         m_FrameControl                      = new L2P_FrameControl(m_UsbConnection, m_DeviceSpecificObject);
 
                         if (m_Autoconnect == true)
