@@ -5,7 +5,8 @@ It opens a pseudo-terminal, prints the port path to give the program (and writes
 --port-file), and answers every request addressed to it from its own state: status, reset,
 versions, device info, channels with changing values, the monitor, a configuration memory laid out
 by the BRITERIX_Command addresses, firmware update and the MARWIS test requests with the profiles
-it keeps. A frame with a wrong CRC gets no answer; an unknown command gets status 0x10.
+it keeps. A frame with a wrong CRC gets no answer; an unknown command gets status 0x10. With
+--header-only every answer breaks off after its 7 header bytes, as on a line that drops out.
 Mono's SerialPort needs bin/libptyshim.so preloaded to open the pty (README)."""
 import argparse
 import signal
@@ -36,9 +37,10 @@ def default_config():
 
 
 class Device:
-    def __init__(self, addr, fw_out):
+    def __init__(self, addr, fw_out, header_only=False):
         self.addr = addr
         self.fw_out = fw_out
+        self.header_only = header_only
         self.start = time.time()
         self.config = default_config()
         self.last_status = OK
@@ -69,7 +71,7 @@ class Device:
         if cmd != 0x26:
             self.last_status = payload[0]
         out = bytes([0x01, 0x10, frame[4], frame[5], self.addr & 0xFF, self.addr >> 8, len(payload) + 2, 0x02, cmd, ver]) + payload + b"\x03"
-        return seal(out)
+        return seal(out)[:7] if self.header_only else seal(out)
 
     def cmd_26(self, body):                     # status
         return bytes([OK, self.last_status])
@@ -237,10 +239,11 @@ def main():
     parser.add_argument("--addr", default="A001", help="own address, hex (default A001)")
     parser.add_argument("--port-file", help="also write the port path here")
     parser.add_argument("--fw-out", help="write a received firmware image here")
+    parser.add_argument("--header-only", action="store_true", help="send only the first 7 bytes of each answer")
     args = parser.parse_args()
     signal.signal(signal.SIGTERM, lambda *a: sys.exit(0))
     master, path, _slave = open_pty()
-    device = Device(int(args.addr, 16), args.fw_out)
+    device = Device(int(args.addr, 16), args.fw_out, args.header_only)
     if args.port_file:
         with open(args.port_file, "w") as f:
             f.write(path)

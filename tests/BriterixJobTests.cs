@@ -60,7 +60,11 @@ namespace Tests
 
                 // a channel the device lacks gives its error status
                 Ui.Find<ComboBox>(dlg, "cb_channels").Text = "5";
-                Assert.Contains("ungültiger Kanal", Click(dlg, "btn_readchannel"));
+                string decoded = Click(dlg, "btn_readchannel");
+                Assert.Contains("ungültiger Kanal", decoded);
+                // a number above 65535 is no channel and sends nothing
+                Ui.Find<ComboBox>(dlg, "cb_channels").Text = "70000";
+                Assert.Equal(decoded, Click(dlg, "btn_readchannel"));
                 f.Close();
             }
         }
@@ -74,6 +78,8 @@ namespace Tests
                 Control panel = Ui.Field<Control>(f, "m_BRITERIX_UsrCtrl_RawFrame");
                 Ui.Find<TextBox>(panel, "tb_command").Text = "2D";
                 Ui.Find<TextBox>(panel, "tb_version").Text = "1";
+                Assert.Equal("", Ui.Find<TextBox>(f, "tb_rawframe").Text);
+                Ui.Find<TextBox>(panel, "tb_version").Text = "1 ";
                 Assert.Equal("", Ui.Find<TextBox>(f, "tb_rawframe").Text);
                 Ui.Find<TextBox>(panel, "tb_version").Text = "10";
                 string noPayload = Ui.Find<TextBox>(f, "tb_rawframe").Text;
@@ -101,6 +107,16 @@ namespace Tests
                 Assert.Null(f.SendRawFrameBRITERIX(BRITERIX.BRITERIX_Request.Gen_StatusRequest(f.ToAddress(), f.FromAddress())));
                 f.Close();
             }
+            // nor does a reply that breaks off after its header
+            using (StandIn dev = StandIn.Briterix("--header-only"))
+            {
+                Form1 f = Connected(dev);
+                BRITERIX.BRITERIX_Request status = BRITERIX.BRITERIX_Request.Gen_StatusRequest(f.ToAddress(), f.FromAddress());
+                var send = System.Threading.Tasks.Task.Run(() => f.BRITERIX_devctrl.FrameControl.SendRawFrame(status, false));
+                Assert.True(send.Wait(5000));
+                Assert.Null(send.Result);
+                f.Close();
+            }
         }
 
         [Fact]
@@ -119,6 +135,7 @@ namespace Tests
                 UserControl_PollChannel row = poll.Controls.OfType<UserControl_PollChannel>().First();
                 TextBox channel = row.Controls.OfType<TextBox>().First();
                 channel.Focus();
+                channel.Text = "70000";
                 channel.Text = "110";
                 Assert.Equal("Water Film", row.Controls.OfType<Label>().ElementAt(1).Text.TrimEnd('\0'));
                 // the decoded reply leaves the focus in the box the user types in
@@ -178,6 +195,15 @@ namespace Tests
                 Assert.StartsWith("Firmware updated sucessfully", msgs[1]);
                 Assert.Equal(image, File.ReadAllBytes(dev.FwOut));
                 Assert.Equal(0, Ui.Find<ProgressBar>(dlg, "pb_fwupdate").Value);
+
+                // an empty file is reported as invalid and the dialog comes back
+                File.WriteAllBytes(file, new byte[0]);
+                msgs = Ui.Answering(() =>
+                {
+                    Ui.Find<Button>(dlg, "btn_fwupdate").PerformClick();
+                    Ui.WaitFor(() => Ui.Find<Button>(dlg, "btn_fwupdate").Enabled ? "" : null, 10000);
+                }, DialogResult.OK, Ui.Field<FileDialog>(dlg, "openFileDialog1"), file);
+                Assert.Equal(new[] { "Invalid FW-File!" }, msgs);
                 f.Close();
             }
         }

@@ -8,9 +8,9 @@ namespace Tests
     // The updater run as its user runs it: a process with arguments and an exit code
     public class EvlaRaTests
     {
-        static Process Start(string Args)
+        static Process Start(string Args, bool Errors = false)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("mono", Path.Combine(StandIn.Root, "bin", "EvlaRa.exe") + " " + Args) { UseShellExecute = false };
+            ProcessStartInfo psi = new ProcessStartInfo("mono", Path.Combine(StandIn.Root, "bin", "EvlaRa.exe") + " " + Args) { UseShellExecute = false, RedirectStandardError = Errors };
             return Process.Start(psi);
         }
 
@@ -40,6 +40,8 @@ namespace Tests
             {
                 string file = TestImage.Write(Path.Combine(dev.Dir, "fw.bin.img"), TestImage.Data(100), 0x21);
                 Assert.Equal(2, Run(dev.Port + " 19200 A001 " + Path.Combine(dev.Dir, "missing.bin")));
+                File.WriteAllBytes(Path.Combine(dev.Dir, "empty.bin"), new byte[0]);
+                Assert.Equal(2, Run(dev.Port + " 19200 A001 " + Path.Combine(dev.Dir, "empty.bin")));
                 Assert.Equal(4, Run(Path.Combine(dev.Dir, "noport") + " 19200 A001 " + file));
                 // the device refuses an image whose CRC field is wrong
                 byte[] refused = File.ReadAllBytes(file);
@@ -49,12 +51,24 @@ namespace Tests
                 dev.Pause();
                 Assert.Equal(5, Run(dev.Port + " 19200 A001 " + file + " -f"));
             }
+            // a reply that breaks off after its header fails the init too
+            using (StandIn dev = StandIn.Briterix("--header-only"))
+            {
+                string file = TestImage.Write(Path.Combine(dev.Dir, "fw.bin.img"), TestImage.Data(100), 0x21);
+                Assert.Equal(5, Run(dev.Port + " 19200 A001 " + file));
+            }
         }
 
         [Fact]
         public void E2_WrongArgumentsGiveOne()
         {
             Assert.Equal(1, Run(""));
+            // an address that is no hex number, without an exception
+            Process p = Start("/dev/null 19200 XYZ fw.bin", true);
+            string err = p.StandardError.ReadToEnd();
+            Assert.True(p.WaitForExit(60000));
+            Assert.Equal(1, p.ExitCode);
+            Assert.DoesNotContain("Exception", err);
         }
 
         [Fact]

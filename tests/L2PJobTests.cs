@@ -49,6 +49,14 @@ namespace Tests
             Ui.Find<RadioButton>(f, "rb_l2p").PerformClick();
             Assert.True(f.L2P_devctrl.Visible);
             f.Close();
+
+            // the device panel disposed as any control is stops its scanner
+            f = Open();
+            System.Threading.Thread scanner = Ui.Field<System.Threading.Thread>(f.L2P_devctrl, "m_DetectThread");
+            Control panel = f.L2P_devctrl;
+            panel.Dispose();
+            Assert.True(scanner.Join(5000));
+            f.Close();
         }
 
         [Fact]
@@ -89,6 +97,16 @@ namespace Tests
             {
                 Form1 f = Connected(dev, "T610");
                 Assert.Contains("Status Frame Response", Click(f, "btn_sendstatus"));
+
+                // Disconnect after a further scan pass closes the connection that was opened
+                LowLevelUSB.USBConnection opened = Ui.Field<LowLevelUSB.USBConnection>(f.L2P_devctrl.FrameControl, "m_UsbConnection");
+                Ui.Pump(1500);
+                Ui.Find<Button>(f.L2P_devctrl, "btn_devopen").PerformClick();
+                Assert.False(opened.IsOpen());
+
+                // the scanner also finds the device by its product id
+                System.Collections.Generic.List<LowLevelUSB.USBConnection> found;
+                Assert.True(new LowLevelUSB.LowLevelUSBScanner().ScanDevices(out found, 0x0610, 0x23D1));
                 f.Close();
             }
         }
@@ -128,6 +146,12 @@ namespace Tests
                     payload.SelectedText = c.ToString();
                 Assert.Equal("A1 B2 C3 D4", payload.Text);
                 Assert.Contains(" 26 10 A1 B2 C3 D4 03 ", Ui.Find<TextBox>(f, "tb_rawframe").Text);
+
+                // a version that is no hex number builds nothing, nor does a typed frame with a typo
+                Ui.Find<TextBox>(panel, "tb_version").Text = "1 ";
+                Assert.Equal("", Ui.Find<TextBox>(f, "tb_rawframe").Text);
+                Ui.Find<TextBox>(f, "tb_rawframe").Text = "01 10 00 00 00 00 02 02 26 10 03 FE 2A 0G";
+                Assert.Equal("1 ", Ui.Find<TextBox>(panel, "tb_version").Text);
                 f.Close();
             }
         }
@@ -147,6 +171,11 @@ namespace Tests
                 adj.Close();
                 Ui.Find<Button>(f, "btn_adjustment").PerformClick();
                 adj = Application.OpenForms.OfType<JalmeNo.Form_L2P_ConfigurationParms>().Single();
+                Assert.Equal("7", adj.Controls.OfType<TextBox>().ElementAt(2).Text);
+
+                // text that is no number keeps the value
+                adj.Controls.OfType<TextBox>().ElementAt(2).Text = "x";
+                adj.Controls.OfType<Button>().ElementAt(2).PerformClick();
                 Assert.Equal("7", adj.Controls.OfType<TextBox>().ElementAt(2).Text);
                 adj.Close();
                 f.Close();
@@ -184,13 +213,47 @@ namespace Tests
                 Assert.Equal("Firmware updated sucessfully", msgs[1]);
                 Assert.Equal(image, File.ReadAllBytes(dev.FwOut));
 
+                // the device refuses an image whose CRC field is wrong
+                byte[] refused = File.ReadAllBytes(file);
+                refused[28] ^= 0xFF;
+                File.WriteAllBytes(file, refused);
+                msgs = Ui.Answering(() =>
+                {
+                    update.PerformClick();
+                    Ui.WaitFor(() => update.Enabled ? "" : null, 30000);
+                }, DialogResult.Yes, dialog, file);
+                Assert.Equal(new[] { "TX error. L2P_Status:129", "Firmware donwload failed" }, msgs.Skip(1).ToArray());
+
+                // an invalid file is reported and the dialog comes back
                 File.WriteAllBytes(file, new byte[] { 8, 0, 0, 0, 1, 2 });
                 msgs = Ui.Answering(() =>
                 {
                     update.PerformClick();
-                    Ui.Pump(2000);
+                    Ui.WaitFor(() => update.Enabled ? "" : null, 10000);
                 }, DialogResult.OK, dialog, file);
                 Assert.Equal(new[] { "Invalid FW-File!" }, msgs);
+                f.Close();
+            }
+        }
+
+        [Fact]
+        public void L5_WaitingForARunningUpdateDoesNotAbortIt()
+        {
+            using (StandIn dev = StandIn.L2P())
+            {
+                Form1 f = Connected(dev);
+                byte[] image = TestImage.Data(700);
+                string file = TestImage.Write(Path.Combine(dev.Dir, "fw.img"), image, 0x22);
+                Form_FirmwareUpdate fw = new Form_FirmwareUpdate(f, file, null, null, (p, finished) => { }, L2PUMB_Common.L2PUMB_Protocol.Protocol_L2P);
+                fw.Show();
+                fw.Start();
+                // the update sleeps and waits for replies and dialogs, and is running all the while
+                System.Threading.Thread wait = new System.Threading.Thread(() => fw.WaitForFinished(30000));
+                wait.Start();
+                var msgs = Ui.Answering(() => Ui.WaitFor(() => wait.IsAlive ? null : "", 30000), DialogResult.Yes);
+                Assert.Equal("Firmware updated sucessfully", msgs.Last());
+                Assert.Equal(image, File.ReadAllBytes(dev.FwOut));
+                fw.Close();
                 f.Close();
             }
         }

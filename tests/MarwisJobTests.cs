@@ -36,6 +36,11 @@ namespace Tests
                 values[0].Text = "01 00";
                 write[0].PerformClick();
                 Assert.Equal("01 00", values[0].Text);
+
+                // the write the device refuses reports failure
+                BRITERIX.BRITERIX_ConfigurationParm parm = f.BRITERIX_devctrl.DeviceSpecificObject.AdjParms[1];
+                parm.DataValue = new byte[] { 1, 2 };
+                Assert.False(parm.WriteAdjParmValue(f.BRITERIX_devctrl.FrameControl, f.ToAddress(), f.FromAddress()));
                 cfg.Close();
                 f.Close();
             }

@@ -30,6 +30,28 @@ namespace Tests
         }
 
         [Fact]
+        public void L2P_Request_FromRawTakesFramesWithoutPayloadAndWithTwoByteLength()
+        {
+            byte[] status = L2P_Request.Gen_StatusRequest().RawFrame;
+            Assert.Equal(status, L2P_Request.FromRaw(ref status, null).RawFrame);
+
+            // over 210 payload bytes the frame is version 0x20 with a 2-byte length
+            byte[] Payload = TestImage.Data(220);
+            byte[] big = new L2P_Request(0x22, 0x10, ref Payload).RawFrame;
+            Assert.Equal(0x20, big[1]);
+            L2P_Request back = L2P_Request.FromRaw(ref big, null);
+            Assert.Equal(0x22, back.CmdVal);
+            Assert.Equal(big, back.RawFrame);
+        }
+
+        [Fact]
+        public void L2P_Data_GetFloat32ReadsTheBigEndianFloat()
+        {
+            byte[] Data = new byte[] { 0x3F, 0xC0, 0x00, 0x00 };
+            Assert.Equal(1.5f, new L2P_Data(ref Data, 0, 4).GetFloat32());
+        }
+
+        [Fact]
         public void Crc_IsTheReflectedCcittFromFFFF()
         {
             // "123456789" gives 0x6F91 in this CRC form
@@ -49,6 +71,10 @@ namespace Tests
             BRITERIX_Request back = BRITERIX_Request.FromRaw(ref raw, null);
             Assert.Equal(r.RawFrame, back.RawFrame);
             Assert.Equal(0xA, new BRITERIX_Address(raw[3], raw[2], true).ClassID);
+
+            // a request without payload is 14 bytes long
+            byte[] status = BRITERIX_Request.Gen_StatusRequest(A001, F001).RawFrame;
+            Assert.Equal(status, BRITERIX_Request.FromRaw(ref status, null).RawFrame);
         }
 
         [Fact]
@@ -82,6 +108,10 @@ namespace Tests
 
             byte[] channels = BriterixReply(0x2D, 0, 0x16, 2, 100, 0, 0x84, 3);
             Assert.Equal(new ushort[] { 100, 900 }, new BRITERIX_Response(ref channels, null).ChannelList);
+
+            // extended version info shorter than its 13 bytes
+            byte[] extShort = BriterixReply(0x2D, 0, 0x13, 1, 2);
+            Assert.False(new BRITERIX_Response(ref extShort, null).Valid);
         }
 
         [Fact]

@@ -21,7 +21,8 @@ namespace Tests
         {
             StandIn s = new StandIn();
             s.Start("briterix_device.py", "--port-file " + Path.Combine(s.Dir, "port") + " --fw-out " + s.FwOut + " " + extra);
-            s.Port = Ui.WaitFor(() => File.Exists(Path.Combine(s.Dir, "port")) ? File.ReadAllText(Path.Combine(s.Dir, "port")) : null);
+            // the file exists before the stand-in has written the path into it
+            s.Port = Ui.WaitFor(() => File.Exists(Path.Combine(s.Dir, "port")) && new FileInfo(Path.Combine(s.Dir, "port")).Length > 0 ? File.ReadAllText(Path.Combine(s.Dir, "port")) : null);
             return s;
         }
 

@@ -99,8 +99,8 @@ namespace BRITERIX
             }
 
             BRITERIX_Response response = (BRITERIX_Response)FrameCtrl.SendRawFrame(request, false, 500);
-            // Only validity is checked, not the status byte, unlike the read.
-            return response != null && response.Valid;
+            // As with the read, only a valid answer without error counts.
+            return response != null && response.Valid && response.Status == 0;
         }
         #endregion Device Access
     }

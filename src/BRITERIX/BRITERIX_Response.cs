@@ -135,8 +135,13 @@ namespace BRITERIX
 
             // The two checksum bytes sit straight after the payload, at offsets 11 +
             // m_PayloadLength and 12 + m_PayloadLength. With 5 payload bytes that is offsets 16
-            // and 17. A length byte that points past the end of the copied frame throws here,
-            // before the checksum is ever checked.
+            // and 17. A length byte that points past the end of the copied frame makes the frame
+            // invalid before the checksum is ever checked.
+            if (m_PayloadLength + 12 >= m_rawFrame.Length)
+            {
+                m_Valid = false;
+                return;
+            }
             m_rawFrameCRC = new byte[2] { m_rawFrame[m_PayloadLength + 11],
                                           m_rawFrame[m_PayloadLength + 12] };
 
@@ -350,13 +355,11 @@ namespace BRITERIX
                         case 0x12:
                             m_Name = "Get HW/SW-Version Request"; 
 
-                            // This can only set Valid to true. If the outer check of 3 or more
-                            // bytes has already passed, a payload that is not 5 bytes long is
-                            // still accepted here. The versions are at bytes 12 and 13, after the
-                            // subcommand byte.
-                            if (5 == m_PayloadLength)
+                            // The payload must be exactly 5 bytes long. The versions are at
+                            // bytes 12 and 13, after the subcommand byte.
+                            if (5 != m_PayloadLength)
                             {
-                                m_Valid = true;
+                                m_Valid = false;
                             }
 
                             if (true == m_Valid)
@@ -370,10 +373,10 @@ namespace BRITERIX
 
                             // The extended version block is 13 bytes at offset 12, so the payload
                             // is 15 bytes counted from offset 11, allowing for the two leading
-                            // bytes.
-                            if (15 == m_PayloadLength)
+                            // bytes. Any other length makes the reply invalid.
+                            if (15 != m_PayloadLength)
                             {
-                                m_Valid = true;
+                                m_Valid = false;
                             }
 
                             if (m_Valid)
@@ -814,9 +817,9 @@ namespace BRITERIX
             DecodeForm_Pos_Tab();
             DecodeForm.Controls.Add(l);
 
-            // A length byte of 15 or less means no last-status byte follows, so placeholders are
-            // shown instead of byte 11.
-            if (m_rawFrame[6] <= 15)
+            // A length byte below 4 means no last-status byte follows, so placeholders are shown
+            // instead of byte 11.
+            if (m_rawFrame[6] < 4)
             {
                 t = new System.Windows.Forms.TextBox();
                 t.Text = "---";
@@ -832,7 +835,7 @@ namespace BRITERIX
             m_DecodeForm_xPos = m_DecodeForm_xPos + t.Size.Width + 5;
             DecodeForm.Controls.Add(t);
 
-            if (m_rawFrame[6] <= 15)
+            if (m_rawFrame[6] < 4)
             {
                 t1 = new System.Windows.Forms.TextBox();
                 t1.Text = "---";

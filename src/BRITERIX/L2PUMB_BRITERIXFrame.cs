@@ -51,20 +51,20 @@ namespace BRITERIX
     {
         #region Constructors
         /// <summary>
-        /// Parses a received frame into a request. Cmd and CmdVersion are read before the length
-        /// check, so a frame shorter than 10 bytes throws instead of returning null.
+        /// Parses a received frame into a request. A frame shorter than 14 bytes, the size of a
+        /// request without payload, gives null.
         /// </summary>
         public static BRITERIX_Request FromRaw(ref byte[] rawFrame, L2PUMB_FrameControl FrameControl)
         {
             UInt16 FrameLen                 = (UInt16)rawFrame.Length;                       
             UInt16 SubFrameLen                  = 0;
-	        byte Cmd                            = rawFrame[8];
-            byte CmdVersion                 = rawFrame[9];
 		        
-            if(FrameLen < 15)
+            if(FrameLen < 14)
             {
                return null;
             }
+	        byte Cmd                            = rawFrame[8];
+            byte CmdVersion                 = rawFrame[9];
 
             SubFrameLen = FrameLen;
             // Subtracting 14 also removes the subcommand from the count but not from the copy

@@ -191,6 +191,9 @@ namespace EvlaRa
             {
                 LogMsg("Starting Firmware Update...");
                 m_ErrorCode = FWUpdate();
+                // The port is released whatever the outcome.
+                if (m_ComDev != null)
+                    m_ComDev.Close();
             }
 
             // This is the only place Finished is raised, on success (code 0) as well as on
@@ -247,8 +250,8 @@ namespace EvlaRa
                         Thread.Sleep(1);
                     }
                     // Read may return fewer bytes than requested; a short read gives a null
-                    // response.
-                    if ((iBytesToRead == m_ComDev.Read(RawResponse, iPayloadStart, iBytesToRead)) && (Timeout > 0))
+                    // response. Once the wait has run out nothing is read, as Read would block.
+                    if ((Timeout > 0) && (iBytesToRead == m_ComDev.Read(RawResponse, iPayloadStart, iBytesToRead)))
                     {
                         DateTime dtResponseTime = DateTime.Now;
 
@@ -326,6 +329,7 @@ namespace EvlaRa
             if ((Response == null) || (Response.Valid == false))
             {
                 error = 5;   // FW Update init failed
+                m_FWFile.Close();
                 return error;
             }
 
@@ -408,7 +412,8 @@ namespace EvlaRa
         /// <summary>
         /// Flags may appear anywhere. Arguments not starting with '-' are positional: 0 is the
         /// program path, then port, baud rate, address and file. Returns 0 only when a fourth
-        /// positional is present and no fifth follows. Unknown flags are ignored.
+        /// positional is present, no fifth follows and the address is a hex number. Unknown flags
+        /// are ignored.
         /// </summary>
         private int ParseAndExecureCMDLine()
         {
@@ -457,8 +462,12 @@ namespace EvlaRa
                             cmdline_strToAddr = arg;
                             LogMsg("\tDevice Address:" + cmdline_strToAddr);
                             // Parsed as hex: "A001" gives 0xA001. The ushort cast keeps only the
-                            // low 16 bits.
-                            m_ToAddress = new BRITERIX_Address((ushort)int.Parse(cmdline_strToAddr, System.Globalization.NumberStyles.HexNumber));
+                            // low 16 bits. Text that is no hex number is an invalid argument.
+                            int iToAddr;
+                            if (int.TryParse(cmdline_strToAddr, System.Globalization.NumberStyles.HexNumber, null, out iToAddr))
+                                m_ToAddress = new BRITERIX_Address((ushort)iToAddr);
+                            else
+                                iParseError = 1;
                             break;
                         case 4:
                             cmdline_strBINFile = arg;
@@ -476,7 +485,7 @@ namespace EvlaRa
                 }
             }
 
-            if (bCMDLineOK)
+            if (bCMDLineOK && (iParseError == 0))
             {
                 iParseError = 0;
                 LogMsg("Parsing passed");

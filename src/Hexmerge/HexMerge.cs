@@ -113,9 +113,10 @@ namespace Hexmerge
 
         public bool Open()
         {
-            m_BinFile = new FileStream(m_Filename, FileMode.Open);
-            // An empty file leaves m_FileInfo null, so Check returns null and FWData would fail on
-            // fw_size.
+            // The file is only read, so a read-only file or one open for writing elsewhere opens too.
+            m_BinFile = new FileStream(m_Filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            // An empty file has no header and is refused like a bad header length. m_FileInfo stays
+            // null, so Check returns null and FWData gives an empty array.
             if (m_BinFile.Length > 0)
             {
                 byte[] FWOffset = new byte[4];
@@ -149,6 +150,10 @@ namespace Hexmerge
                                              BitConverter.ToUInt32(m_FileHeader, 12),
                                              BitConverter.ToUInt32(m_FileHeader, 16));
             }
+            else
+            {
+                throw new InvalidDataException("Empty firmware file.");
+            }
 
             return true;
         }
@@ -158,6 +163,7 @@ namespace Hexmerge
             if (m_BinFile != null)
             {
                 m_BinFile.Close();
+                m_BinFile = null;
             }
 
             return true;
@@ -177,7 +183,7 @@ namespace Hexmerge
         {
             get
             {
-                if (m_BinFile != null)
+                if (m_BinFile != null && m_FileInfo != null)
                 {
                     // The firmware bytes are read once and cached. Later calls return the same
                     // array.
@@ -197,7 +203,8 @@ namespace Hexmerge
                 }
                 else
                 {
-                    // Without an open file, FWData returns an empty array rather than null.
+                    // Without an open, non-empty file, FWData returns an empty array rather than
+                    // null.
                     return new byte[0];
                 }
             }

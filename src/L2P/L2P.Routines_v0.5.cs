@@ -12,22 +12,24 @@ namespace L2P
         /// <summary>
         /// Parses a received frame by fixed offsets: command at byte 8, command version at byte 9,
         /// and everything between the 10-byte header and the 4-byte trailer becomes the payload.
-        /// Returns null when the frame is too short to hold one payload byte.
+        /// A frame of version 0x20 has a 2-byte length field, which moves these one byte on.
+        /// Returns null when the frame is too short to hold header and trailer.
         /// </summary>
         public static L2P_Request FromRaw(ref byte[] rawFrame, L2PUMB_FrameControl FrameControl)
         {
             ushort Length = (UInt16)rawFrame.Length;
-            // 10 byte header, 4 byte trailer, min 1 byte payload:
-            if (Length < 10 + 4 + 1)
+            // 10 byte header (11 with the 2-byte length of version 0x20), 4 byte trailer:
+            int HeaderLen = (Length > 1 && rawFrame[1] == 0x20) ? 11 : 10;
+            if (Length < HeaderLen + 4)
             {
                 return null;
             }
-            byte Command = rawFrame[8];
-            byte CmdVersion = rawFrame[9];
+            byte Command = rawFrame[HeaderLen - 2];
+            byte CmdVersion = rawFrame[HeaderLen - 1];
             // For example, a 20-byte frame gives 20 - 10 - 4 = 6 payload bytes.
-            UInt16 PayloadLen = (UInt16)(Length - 10 - 4);
+            UInt16 PayloadLen = (UInt16)(Length - HeaderLen - 4);
             byte[] Payload = new byte[PayloadLen];
-            Buffer.BlockCopy(rawFrame, 10, Payload, 0, PayloadLen);
+            Buffer.BlockCopy(rawFrame, HeaderLen, Payload, 0, PayloadLen);
 
             return new L2P_Request(Command, CmdVersion, ref Payload, FrameControl);
         }
@@ -377,9 +379,9 @@ namespace L2P
             return ret;
         }
 
-        public UInt16 GetFloat32()
+        public float GetFloat32()
         {
-            UInt16 ret = 0;
+            float ret = 0;
             if (m_Len != 0)
             {
                 Byte[] Data = new Byte[m_Len];
@@ -387,7 +389,7 @@ namespace L2P
                 {
                     Data[o] = m_byData[(m_Len - 1) - o];
                 }
-                ret = BitConverter.ToUInt16(Data, 0);
+                ret = BitConverter.ToSingle(Data, 0);
             }
 
             return ret;
@@ -584,6 +586,8 @@ namespace L2P
                         Index++;
                     }
                 }
+                // A parameter whose read failed leaves no empty entry behind.
+                Array.Resize(ref AdjParamList, (int)Index);
             }
             return AdjParamList;
         }

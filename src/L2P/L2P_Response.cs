@@ -681,7 +681,7 @@ namespace L2P
             m_xPos += label.Size.Width + 5;
             m_DecodedResponse.Controls.Add(label);
 
-            if (m_rawFrame[6] <= 15)
+            if (m_rawFrame[6] < 4)
             {
                 TBox2.Text = "---";
             }
@@ -695,7 +695,7 @@ namespace L2P
             m_xPos += TBox2.Size.Width + 5;
             m_DecodedResponse.Controls.Add(TBox2);
 
-            if (m_rawFrame[6] <= 15)
+            if (m_rawFrame[6] < 4)
             {
                 TBox.Text = "---";
             }

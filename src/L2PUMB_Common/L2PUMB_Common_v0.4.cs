@@ -305,48 +305,61 @@ namespace L2PUMB_Common
         // return - true if operation successfull, false if failed
         public bool SetByString(string NewValue)
         {
-            switch (m_Datatype)
+            // Text that is no number, or a value outside the type's range, leaves the value as
+            // it was.
+            try
             {
-                case L2PUMB_DataType.L2PUMB_DataType_U8:
-                    {
-                        m_u8Value = Convert.ToByte(NewValue); 
-                        return true;
-                    }
-                case L2PUMB_DataType.L2PUMB_DataType_S8:
-                    {
-                        m_s8Value = Convert.ToSByte(NewValue);
-                        return true;
-                    }
-                case L2PUMB_DataType.L2PUMB_DataType_U16:
-                    {
-                        m_u16Value = Convert.ToUInt16(NewValue);
-                        return true;
-                    }
-                case L2PUMB_DataType.L2PUMB_DataType_S16:
-                    {
-                        m_s16Value = Convert.ToInt16(NewValue);
-                        return true;
-                    }
-                case L2PUMB_DataType.L2PUMB_DataType_U32:
-                    {
-                        m_u32Value = Convert.ToUInt32(NewValue);
-                        return true;
-                    }
-                case L2PUMB_DataType.L2PUMB_DataType_S32:
-                    {
-                        m_s32Value = Convert.ToInt32(NewValue);
-                        return true;
-                    }
-                case L2PUMB_DataType.L2PUMB_DataType_F32:
-                    {
-                        m_fValue = Convert.ToSingle(NewValue);
-                        return true;
-                    }
+                switch (m_Datatype)
+                {
+                    case L2PUMB_DataType.L2PUMB_DataType_U8:
+                        {
+                            m_u8Value = Convert.ToByte(NewValue); 
+                            return true;
+                        }
+                    case L2PUMB_DataType.L2PUMB_DataType_S8:
+                        {
+                            m_s8Value = Convert.ToSByte(NewValue);
+                            return true;
+                        }
+                    case L2PUMB_DataType.L2PUMB_DataType_U16:
+                        {
+                            m_u16Value = Convert.ToUInt16(NewValue);
+                            return true;
+                        }
+                    case L2PUMB_DataType.L2PUMB_DataType_S16:
+                        {
+                            m_s16Value = Convert.ToInt16(NewValue);
+                            return true;
+                        }
+                    case L2PUMB_DataType.L2PUMB_DataType_U32:
+                        {
+                            m_u32Value = Convert.ToUInt32(NewValue);
+                            return true;
+                        }
+                    case L2PUMB_DataType.L2PUMB_DataType_S32:
+                        {
+                            m_s32Value = Convert.ToInt32(NewValue);
+                            return true;
+                        }
+                    case L2PUMB_DataType.L2PUMB_DataType_F32:
+                        {
+                            m_fValue = Convert.ToSingle(NewValue);
+                            return true;
+                        }
 
-                default:
-                    {
-                        return false;
-                    }
+                    default:
+                        {
+                            return false;
+                        }
+                }
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            catch (OverflowException)
+            {
+                return false;
             }
         }
     }

@@ -329,13 +329,13 @@ namespace L2PUMB_Common
             }
         }
         /// <summary>
-        /// The frame length is the payload plus 2 for Cmd and CmdVersion; Convert.ToByte throws
-        /// when the payload is over 255 bytes.
+        /// The frame length is the payload plus 2 for Cmd and CmdVersion; Convert.ToUInt16 throws
+        /// when the payload is over 65535 bytes.
         /// </summary>
-        public byte FrameLength
+        public UInt16 FrameLength
         {
            get   {
-                       byte FrameLength    = System.Convert.ToByte(this.m_PayloadLength);
+                       UInt16 FrameLength  = System.Convert.ToUInt16(this.m_PayloadLength);
                        FrameLength += 2;
                        return FrameLength;                
                    } 

@@ -79,6 +79,7 @@ namespace LowLevelUSB
                         }
                         else
                         {
+                            usb_connection_path = dev_path[n];
                             USBConnection usb_conn = new USBConnection();
                             if (usb_conn.Open(usb_connection_path, IntPtr.Zero, M_DEVICE_TIMEOUT, usb_product_id, usb_vendor_id))
                             {

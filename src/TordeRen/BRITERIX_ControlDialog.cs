@@ -308,11 +308,14 @@ namespace TordeRen
         private void btn_readchannel_Click(object sender, EventArgs e)
         {
             string sCurrentChannel = cb_channels.Text;
+            ushort uChannel;
 
             BRITERIX.BRITERIX_Request BRITERIXFrame;
             // The key filter only lets digits and backspace through, but empty text or a number
-            // above 65535 still makes this conversion throw.
-            BRITERIXFrame = BRITERIX.BRITERIX_Request.Gen_ReadChannelDataRequest(m_ParentForm.ToAddress(), m_ParentForm.FromAddress(), Convert.ToUInt16(sCurrentChannel, 10));
+            // above 65535 is no channel, so nothing is sent.
+            if (!UInt16.TryParse(sCurrentChannel, out uChannel))
+                return;
+            BRITERIXFrame = BRITERIX.BRITERIX_Request.Gen_ReadChannelDataRequest(m_ParentForm.ToAddress(), m_ParentForm.FromAddress(), uChannel);
             m_ParentForm.UpdateRawSendFrameBRITERIX(BRITERIXFrame);
             m_ParentForm.SendRawFrameBRITERIX(null, true);
         }
@@ -320,9 +323,12 @@ namespace TordeRen
         private void btn_readinfo_Click(object sender, EventArgs e)
         {
             string sCurrentChannel = cb_channels.Text;
+            ushort uChannel;
 
             BRITERIX.BRITERIX_Request BRITERIXFrame;
-            BRITERIXFrame = BRITERIX.BRITERIX_Request.Gen_ReadChannelInfo(m_ParentForm.ToAddress(), m_ParentForm.FromAddress(), Convert.ToUInt16(sCurrentChannel, 10));
+            if (!UInt16.TryParse(sCurrentChannel, out uChannel))
+                return;
+            BRITERIXFrame = BRITERIX.BRITERIX_Request.Gen_ReadChannelInfo(m_ParentForm.ToAddress(), m_ParentForm.FromAddress(), uChannel);
             m_ParentForm.UpdateRawSendFrameBRITERIX(BRITERIXFrame);
             m_ParentForm.SendRawFrameBRITERIX(null, true);
         }

@@ -78,7 +78,8 @@ namespace TordeRen
                             Timeout = 500;
                             while ((m_ComDev.BytesToRead < nBytesToRead) && (Timeout > 0)) { Timeout--; System.Threading.Thread.Sleep(1); };
                             {
-                                if (nBytesToRead == m_ComDev.Read(buf, BytesToRead, nBytesToRead)) { 
+                                // Once the wait has run out nothing is read, as Read would block.
+                                if ((Timeout > 0) && (nBytesToRead == m_ComDev.Read(buf, BytesToRead, nBytesToRead))) { 
 
                                 // A response is built only if the full remainder arrived before
                                 // the wait ran out; otherwise null is returned.

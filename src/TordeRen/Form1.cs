@@ -344,6 +344,9 @@ namespace TordeRen
                 // the focus is given back to the control that had it (the poll row, the monitor).
                 this.BeginInvoke(new Action(() =>
                 {
+                    // A device closed meanwhile has taken the sub form away.
+                    if (m_SubForm == null)
+                        return;
                     Control focused = FocusedControl(Application.OpenForms);
                     m_SubForm.Visible = true;
                     if (focused != null)
@@ -417,9 +420,9 @@ namespace TordeRen
             // give 14 bytes. Spaces are stripped first, so "01 02" counts as 4 digits.
             if ((tmpCurStr.Length % 2) == 0)
             {
-                // Input shorter than 0xE (14) bytes is not parsed, and the previously stored
-                // request stays in place until the text reaches that length.
-                if(tmpCurStr.Length/2 >= 0xE)
+                // Input shorter than 0xE (14) bytes, or with a character that is no hex digit, is
+                // not parsed, and the previously stored request stays in place until it is whole.
+                if(tmpCurStr.Length/2 >= 0xE && System.Text.RegularExpressions.Regex.IsMatch(tmpCurStr, "^[0-9A-Fa-f]*$"))
                 {
                     byte[] newRawFrame = tmpCurStr.StringToByteArray();
                     switch (m_CurProtocol)
@@ -471,14 +474,15 @@ namespace TordeRen
                 // overwritten below as hex from FrameLength.
                 int tmpFrameLen = ((payload.Length/2)+2);
                 m_L2P_UsrCtrl_RawFrame.Len = tmpFrameLen.ToString();
-                // Command and Version must have at least two characters each. Convert.ToByte with
-                // base 16 throws on non-hex text or on values above FF. If either field is too
-                // short, no request is stored and the raw box is cleared.
-                if ((m_L2P_UsrCtrl_RawFrame.Command.Length >= 2) && (m_L2P_UsrCtrl_RawFrame.Version.Length >= 2))
+                // Command and Version must have at least two characters each and be hex numbers
+                // up to FF. If either field is too short or no such number, no request is stored
+                // and the raw box is cleared.
+                byte cmd, ver;
+                if ((m_L2P_UsrCtrl_RawFrame.Command.Length >= 2) && (m_L2P_UsrCtrl_RawFrame.Version.Length >= 2)
+                    && byte.TryParse(m_L2P_UsrCtrl_RawFrame.Command, System.Globalization.NumberStyles.AllowHexSpecifier, null, out cmd)
+                    && byte.TryParse(m_L2P_UsrCtrl_RawFrame.Version, System.Globalization.NumberStyles.AllowHexSpecifier, null, out ver))
                 {
                     byte[] byte_payload = payload.StringToByteArray();
-                    byte cmd = Convert.ToByte(m_L2P_UsrCtrl_RawFrame.Command, 16);
-                    byte ver = Convert.ToByte(m_L2P_UsrCtrl_RawFrame.Version, 16);
                     byte len = Convert.ToByte(byte_payload.Length);
                     m_l2p_request = new L2P_Request(cmd, ver, ref byte_payload);
                     updateSendFrameStatus(true);
@@ -548,14 +552,15 @@ namespace TordeRen
                 // overwritten below as hex from FrameLength.
                 int tmpFrameLen = ((payload.Length / 2) + 2);
                 m_BRITERIX_UsrCtrl_RawFrame.Len = tmpFrameLen.ToString();
-                // Command and Version must have at least two characters each. Convert.ToByte with
-                // base 16 throws on non-hex text or on values above FF. If either field is too
-                // short, no request is stored and the raw box is cleared.
-                if ((m_BRITERIX_UsrCtrl_RawFrame.Command.Length >= 2) && (m_BRITERIX_UsrCtrl_RawFrame.Version.Length >= 2))
+                // Command and Version must have at least two characters each and be hex numbers
+                // up to FF. If either field is too short or no such number, no request is stored
+                // and the raw box is cleared.
+                byte cmd, ver;
+                if ((m_BRITERIX_UsrCtrl_RawFrame.Command.Length >= 2) && (m_BRITERIX_UsrCtrl_RawFrame.Version.Length >= 2)
+                    && byte.TryParse(m_BRITERIX_UsrCtrl_RawFrame.Command, System.Globalization.NumberStyles.AllowHexSpecifier, null, out cmd)
+                    && byte.TryParse(m_BRITERIX_UsrCtrl_RawFrame.Version, System.Globalization.NumberStyles.AllowHexSpecifier, null, out ver))
                 {
                     byte[] byte_payload = payload.StringToByteArray();
-                    byte cmd = Convert.ToByte(m_BRITERIX_UsrCtrl_RawFrame.Command, 16);
-                    byte ver = Convert.ToByte(m_BRITERIX_UsrCtrl_RawFrame.Version, 16);
                     byte len = Convert.ToByte(byte_payload.Length);
                     BRITERIX_Address newToAddress = m_BRITERIX_UsrCtrl_RawFrame.ToAddress;
                     BRITERIX_Address newFromAddress = m_BRITERIX_UsrCtrl_RawFrame.FromAddress;
@@ -622,8 +627,11 @@ namespace TordeRen
 
         private void btn_send_Click(object sender, EventArgs e)
         {
-            // This sends the stored L2P request and decodes its reply.
-            SendRawFrameL2P();
+            // This sends the stored request of the active protocol and decodes its reply.
+            if (m_CurProtocol == L2PUMB_Protocol.Protocol_BRITERIX)
+                SendRawFrameBRITERIX();
+            else
+                SendRawFrameL2P();
         }
 
         private void tb_rawframe_OnKeyPress(object sender, KeyPressEventArgs e)

@@ -104,7 +104,8 @@ namespace TordeRen
 
         /// <summary>
         /// Waits for the update thread, checking once per second.  Once more than MaxTimeout milliseconds
-        /// have passed, or the thread is no longer running, the thread is aborted.
+        /// have passed, or the thread has ended, the thread is aborted. A thread that sleeps or waits
+        /// for a reply, a dialog or the UI is still running.
         /// The function returns true, if the update was successful.
         /// </summary>
         /// <param name="MaxTimeout"></param>
@@ -130,7 +131,7 @@ namespace TordeRen
                     return m_FWUpdateSuccess;
                 }
 
-                if (m_UpdateThread.ThreadState != System.Threading.ThreadState.Running)  
+                if (!m_UpdateThread.IsAlive)  
                 {
                     m_bThreadAbort = true;
                     System.Threading.Thread.Sleep(100);
@@ -192,9 +193,10 @@ namespace TordeRen
             }
             catch
             {
-                // Returns early, so m_FWUpdateSuccess stays false and no final status callback is
-                // raised.
+                // Returns early with m_FWUpdateSuccess false; the final status callback reports
+                // the failure.
                 MessageBox.Show("Invalid FW-File!");
+                BeginInvoke(m_UpdateFWStatusCallback, (uint)100, true);
                 return;
             }            
             uint fw_size = bi.fw_size;
@@ -335,6 +337,7 @@ namespace TordeRen
             catch
             {
                 MessageBox.Show("Invalid FW-File!");
+                BeginInvoke(m_UpdateFWStatusCallback, (uint)100, true);
                 return;
             }
             uint fw_size = bi.fw_size;
@@ -387,8 +390,8 @@ namespace TordeRen
 
                         Response = m_ParentForm.SendRawFrameL2P(RequestData);
 
-                        // On L2P a non-success status is only shown to the user. The transfer
-                        // stops only on a null response.
+                        // A non-success status is shown to the user and, like a missing
+                        // response, stops the transfer.
                         if ((Response != null) && (Response.Status != L2P.L2P_Status.L2P_STATUS_OK))                            
                             MessageBox.Show("TX error. L2P_Status:" + Response.Status);
                         
@@ -401,7 +404,7 @@ namespace TordeRen
                         updateProgressbar((uint)(((TransferedBytes * 100) / fw_size)));
 
                         System.Threading.Thread.Sleep(200);
-                    } while ((TransferedBytes < fw_size) && (Response != null) && !m_bThreadAbort);
+                    } while ((TransferedBytes < fw_size) && (Response != null) && (Response.Status == L2P.L2P_Status.L2P_STATUS_OK) && !m_bThreadAbort);
                     
                 }
                 
@@ -413,7 +416,7 @@ namespace TordeRen
                     MessageBox.Show("Firmware donwload aborted");
                     m_FWUpdateSuccess = false;
                 }
-                else if ((Response == null) || (ResponseInit == null))
+                else if ((Response == null) || (ResponseInit == null) || (Response.Status != L2P.L2P_Status.L2P_STATUS_OK))
                 {
                     MessageBox.Show("Firmware donwload failed");
                     m_FWUpdateSuccess = false;

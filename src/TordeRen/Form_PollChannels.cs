@@ -86,7 +86,10 @@ namespace TordeRen
 
                 for( int i=0; i< m_NumChannels; i++ )
                 {
-                    m_ChannelList[i].UpdateData();
+                    // The row is taken once, as the remove button may clear its entry meanwhile.
+                    UserControl_PollChannel Channel = m_ChannelList[i];
+                    if (Channel != null)
+                        Channel.UpdateData();
                 }
             }
         }

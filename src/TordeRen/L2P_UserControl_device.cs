@@ -136,9 +136,9 @@ namespace TordeRen
 
         /// <summary>
         /// The detection loop never ends by itself, so it is stopped here before the control is
-        /// disposed.
+        /// disposed, however the dispose is reached.
         /// </summary>
-        public void Dispose()
+        protected override void Dispose(bool disposing)
         {
             if (m_DetectThread != null)
             {
@@ -146,7 +146,11 @@ namespace TordeRen
                 m_DetectThread = null;
             }
 
-            base.Dispose();
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -161,13 +165,15 @@ namespace TordeRen
                 ushort VID = 0x0;
                 
                 // m_UsbConnectionList is replaced on every pass and read again by NotifyDevice on
-                // the UI thread. Only the first connection of a successful scan is taken.
+                // the UI thread. Only the first connection of a successful scan is taken, and only
+                // while no device is open, so Close closes the connection that was opened.
                 if (m_UsbScanner.ScanDevices(out m_UsbConnectionList, VID, 0x23D1))
                 {
                     foreach (USBConnection conn in m_UsbConnectionList)
                     {
                         Console.WriteLine("device name: {0}", conn.DevicePathName);
-                        m_UsbConnection = conn;
+                        if (m_dev_opened == false)
+                            m_UsbConnection = conn;
                         NotifyDevice(true);
                         break;
                     }

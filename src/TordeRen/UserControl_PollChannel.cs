@@ -221,13 +221,14 @@ namespace TordeRen
 
         /// <summary>
         /// Sends one read channel data request with a 500 ms timeout; does nothing while the
-        /// channel box is empty.
+        /// channel box holds no channel number.
         /// </summary>
         public void UpdateData()
         {
-            if (m_tb_Channel.Text.Length > 0)
+            UInt16 l_ChannelID;
+            // Text that is no channel number (empty, above 65535 or pasted) is not read.
+            if (UInt16.TryParse(m_tb_Channel.Text, out l_ChannelID))
             {
-                UInt16 l_ChannelID = Convert.ToUInt16(m_tb_Channel.Text, 10);
                 BRITERIX.BRITERIX_Request l_Request = BRITERIX.BRITERIX_Request.Gen_ReadChannelDataRequest(m_ParentForm.ToAddress(), m_ParentForm.FromAddress(), l_ChannelID);
                 // The reply is cast straight to a response, so a different frame type would throw
                 // here.
@@ -246,9 +247,9 @@ namespace TordeRen
 
         private void UpdateInfo()
         {
-            if (m_tb_Channel.Text.Length > 0)
+            UInt16 l_ChannelID;
+            if (UInt16.TryParse(m_tb_Channel.Text, out l_ChannelID))
             {
-                UInt16 l_ChannelID = Convert.ToUInt16(m_tb_Channel.Text, 10);
                 BRITERIX.BRITERIX_Request l_Request = BRITERIX.BRITERIX_Request.Gen_ReadChannelInfo(m_ParentForm.ToAddress(), m_ParentForm.FromAddress(), l_ChannelID);
                 
                 // Unlike data polling, the info request goes through the parent form and also
