@@ -20,9 +20,10 @@ namespace Tests
         public static StandIn Briterix(string extra = "")
         {
             StandIn s = new StandIn();
-            s.Start("briterix_device.py", "--port-file " + Path.Combine(s.Dir, "port") + " --fw-out " + s.FwOut + " " + extra);
+            string PortFile = Path.Combine(s.Dir, "port");
+            s.Start("briterix_device.py", "--port-file " + PortFile + " --fw-out " + s.FwOut + " " + extra);
             // the file exists before the stand-in has written the path into it
-            s.Port = Ui.WaitFor(() => File.Exists(Path.Combine(s.Dir, "port")) && new FileInfo(Path.Combine(s.Dir, "port")).Length > 0 ? File.ReadAllText(Path.Combine(s.Dir, "port")) : null);
+            s.Port = Ui.WaitFor(() => File.Exists(PortFile) && new FileInfo(PortFile).Length > 0 ? File.ReadAllText(PortFile) : null);
             return s;
         }
 
